@@ -1,0 +1,9 @@
+/*
+ * Delegate that reports achievement progress and takes a success callback.
+ */
+using System;
+
+namespace GooglePlayGames
+{
+    internal delegate void ReportProgress(string id, double progress, Action<bool> callback);
+}
