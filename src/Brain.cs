@@ -185,7 +185,7 @@ public class Brain : MonoBehaviour
                             loserAIScoreFactor = this.winnerAIScoreFactor;
                             for (int i = GetCurrentFailLevelId()+1; i <= failLevelId; i++)
                             {
-                                roundTimer += GameManager.Instance.gameConfig.levelConfigList[failLevelId].roundTime;
+                                roundTimer += GameManager.Instance.gameConfig.levelConfigList[i].roundTime;
                             }
                         }
 

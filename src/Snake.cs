@@ -439,7 +439,7 @@ public class Snake : MonoBehaviour
                 eatenObjectCount = GameManager.Instance.gameConfig.maxEatenObjectCountForAcceleration;
 
             float accelerationTimeTimeRatio = GameManager.Instance.gameConfig.snakeMinEatSpeedTime + 
-                                              ((GameManager.Instance.gameConfig.snakeEatAccelerationFactor - GameManager.Instance.gameConfig.snakeMinEatSpeedTime) / 
+                                              ((GameManager.Instance.gameConfig.snakeMaxEatSpeedTime - GameManager.Instance.gameConfig.snakeMinEatSpeedTime) / 
                                                 (GameManager.Instance.gameConfig.maxEatenObjectCountForAcceleration - 1) * 
                                                 (eatenObjectCount - 1));
 
