@@ -670,7 +670,7 @@ public class Brain : MonoBehaviour
         {
             var totalScore = eatScore * loserAIScoreFactor;
 
-            if(GameManager.Instance.gameType == GameManager.GameType.SINGLE && ownerSnake.score + totalScore >= GameManager.Instance.player.score)
+            if(GameManager.Instance.gameType == GameManager.GameType.ONE_LEVEL_MODE && ownerSnake.score + totalScore >= GameManager.Instance.player.score)
             {
                 AIScoreFactor = 0;
             }
@@ -692,7 +692,7 @@ public class Brain : MonoBehaviour
             var totalScore = eatScore * winnerAIScoreFactor;
             float limitScoreLastLevel = GameManager.Instance.gameConfig.levelConfigList[failLevelId].limitScoreForLoserAI;
 
-            if (GameManager.Instance.gameType == GameManager.GameType.SINGLE && ownerSnake.score + totalScore >= limitScoreLastLevel)
+            if (GameManager.Instance.gameType == GameManager.GameType.ONE_LEVEL_MODE && ownerSnake.score + totalScore >= limitScoreLastLevel)
                 AIScoreFactor = 0;
             else
                 AIScoreFactor = winnerAIScoreFactor;

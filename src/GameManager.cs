@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DalraVo.TransportLayer;
 using Facebook.Unity;
-using DalraVo.TransportLayer.Analytics;
 using Firebase.Analytics;
 using UnityEngine.Networking;
 

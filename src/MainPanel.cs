@@ -88,7 +88,7 @@ public class MainPanel : Panel
 
 		rateButton.onClick.AddListener(() =>
 		{
-			GameManager.Instance.RateGame();
+			GameManager.Instance.RateGame(false);
 
 			AnalyticUtility.SendEvent("UI_Button_MainMenu_Rate", default(DalraVo.TransportLayer.AnalyticPlatform));
 			AnalyticUtility.LogUI_ButtonEvent("MainMenu", "Rate");

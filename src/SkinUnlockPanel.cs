@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using TMPro;
 using DalraVo.TransportLayer;
-using DalraVo.MainMenu;
 
 public class SkinUnlockPanel : Panel
 {

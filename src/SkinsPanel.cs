@@ -27,14 +27,14 @@ public class SkinsPanel : Panel
         {
             Debug.LogError("----exitButton-click----");
             UIManager.Instance.ReturnToPreviousPanel();
-            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Exit", DalraVo.TransportLayer.AnalyticPlatform.Analytics);
+            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Exit", DalraVo.TransportLayer.AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinsPanel", "Exit");
         });
         selectButton.onClick.AddListener(delegate
         {
             Debug.LogError("----selectButton-click----");
             SelectSkin(lastViewedSkin.UUID);
-            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Select", DalraVo.TransportLayer.AnalyticPlatform.Analytics);
+            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Select", DalraVo.TransportLayer.AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinsPanel", "Select");
 
         });
@@ -44,7 +44,7 @@ public class SkinsPanel : Panel
             AndroidJavaClass ClassObject = new AndroidJavaClass("com.valretec.hcrjjsxd.game.vivo.AdManager");
             ClassObject.CallStatic("PlayInsert");
             GameManager.Instance.LikeFacebook();
-            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Facebook", DalraVo.TransportLayer.AnalyticPlatform.Analytics);
+            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Facebook", DalraVo.TransportLayer.AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinsPanel", "Facebook");
         });
         twitterButton.onClick.AddListener(delegate
@@ -53,7 +53,7 @@ public class SkinsPanel : Panel
             AndroidJavaClass ClassObject = new AndroidJavaClass("com.valretec.hcrjjsxd.game.vivo.AdManager");
             ClassObject.CallStatic("PlayInsert");
             GameManager.Instance.FollowTwitter();
-            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Twitter", DalraVo.TransportLayer.AnalyticPlatform.Analytics);
+            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Twitter", DalraVo.TransportLayer.AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinsPanel", "Twitter");
         });
         instagramButton.onClick.AddListener(delegate
@@ -62,7 +62,7 @@ public class SkinsPanel : Panel
             AndroidJavaClass ClassObject = new AndroidJavaClass("com.valretec.hcrjjsxd.game.vivo.AdManager");
             ClassObject.CallStatic("PlayInsert");
             GameManager.Instance.FollowInstagram();
-            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Instagram", DalraVo.TransportLayer.AnalyticPlatform.Analytics);
+            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Instagram", DalraVo.TransportLayer.AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinsPanel", "Instagram");
         });
         youtubeButton.onClick.AddListener(delegate
@@ -71,7 +71,7 @@ public class SkinsPanel : Panel
             GameManager.Instance.SubscribeYoutube();
             AndroidJavaClass ClassObject = new AndroidJavaClass("com.valretec.hcrjjsxd.game.vivo.AdManager");
             ClassObject.CallStatic("PlayInsert");
-            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Youtube", DalraVo.TransportLayer.AnalyticPlatform.Analytics);
+            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Youtube", DalraVo.TransportLayer.AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinsPanel", "Youtube");
         });
         tryButton.onClick.AddListener(delegate
@@ -116,7 +116,7 @@ public class SkinsPanel : Panel
         closePanelButton.onClick.AddListener(delegate {
             Debug.LogError("----closePanelButton-click----");
             UIManager.Instance.ReturnToPreviousPanel();
-            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Exit", DalraVo.TransportLayer.AnalyticPlatform.Analytics);
+            AnalyticUtility.SendEvent("UI_Button_SkinsPanel_Exit", DalraVo.TransportLayer.AnalyticPlatform.GameAnalytics);
             AnalyticUtility.LogUI_ButtonEvent("SkinsPanel", "Exit");
 
         });
@@ -125,7 +125,7 @@ public class SkinsPanel : Panel
             Debug.LogError("----unlockWithCoinButton-click----");
             if (SaveManager.Instance.IsCoinEnough(lastViewedSkin.coinCountToUnlock))
             {
-                AnalyticUtility.SendEvent($"UI_Button_SkinsPanel_UnlockWithCoin_{lastViewedSkin.skinTitleText.text}", DalraVo.TransportLayer.AnalyticPlatform.Analytics);
+                AnalyticUtility.SendEvent($"UI_Button_SkinsPanel_UnlockWithCoin_{lastViewedSkin.skinTitleText.text}", DalraVo.TransportLayer.AnalyticPlatform.GameAnalytics);
                 AnalyticUtility.LogUI_ButtonEvent("SkinsPanel", "UnlockWithCoin", lastViewedSkin.skinTitleText.text);
 
                 SaveManager.Instance.RemoveCoinsToTotalCoins(lastViewedSkin.coinCountToUnlock);

@@ -528,7 +528,7 @@ public class TimeOutPanel : Panel {
 
         panelSequence = DOTween.Sequence().Append(bannerLevelTextRectTransform.DOScale(textScaleUpValue, scaleUpAnimTime));
 
-        if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC_MODE && GameManager.Instance.currentLevelCount < GameManager.Instance.gameConfig.levelConfigList.Count)
+        if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC && GameManager.Instance.currentLevelCount < GameManager.Instance.gameConfig.levelConfigList.Count)
         {
             int tipScore = GameManager.Instance.gameConfig.levelConfigList.Count - GameManager.Instance.currentLevelCount;
             tipText.text = string.Format("{0} {1} 至对战模式!", tipScore, tipScore <= 1 ? "关卡" : "关卡");
@@ -617,7 +617,7 @@ public class TimeOutPanel : Panel {
                 isBadgeEarned = true;
             }
         }
-        else if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC_MODE && GameManager.Instance.playerPlacement < 4 && !isFailedOnClassic)
+        else if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC && GameManager.Instance.playerPlacement < 4 && !isFailedOnClassic)
         {
             isBadgeEarned = true;
         }
@@ -824,7 +824,7 @@ public class TimeOutPanel : Panel {
             }
             GameManager.Instance.SendDeadEventsForSoloMode();
         }
-        else if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC_MODE)
+        else if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC)
         {
             gainedCoinCount += GameManager.Instance.coinParameters.rewardCoinForEliminationLevel;
 
@@ -894,7 +894,7 @@ public class TimeOutPanel : Panel {
                     AnalyticUtility.LogGD_PlayerEvent("FirstPlay", "SoloRunScore", GameManager.Instance.player.score);
                 }
             }
-            else if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC_MODE)
+            else if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC)
             {
                 if (GameManager.Instance.player.score <= 0)
                 {

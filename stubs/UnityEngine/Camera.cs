@@ -1,0 +1,117 @@
+// Stand-in for Unity's UnityEngine (camera): Camera with real perspective/orthographic projection from its transform, Camera.main.
+using System;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+        public bool orthographic;
+        public float orthographicSize = 5f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public int cullingMask = -1;
+        public float depth;
+        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
+        public Rect rect = new Rect(0f, 0f, 1f, 1f);
+        float m_Aspect = -1f; // negative: follow the pixel size (Screen)
+
+        static Camera s_Main;
+
+        // First enabled camera of an active object tagged "MainCamera", else the first enabled camera; kept while it stays usable.
+        public static Camera main
+        {
+            get
+            {
+                if (s_Main != null && s_Main.enabled && s_Main.gameObject.activeInHierarchy && s_Main.CompareTag("MainCamera")) return s_Main;
+                Camera tagged = null, first = null;
+                foreach (var c in FindObjectsOfType<Camera>())
+                {
+                    if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) continue;
+                    if (first == null) first = c;
+                    if (tagged == null && c.CompareTag("MainCamera")) tagged = c;
+                }
+                s_Main = tagged != null ? tagged : first;
+                return s_Main;
+            }
+        }
+
+        public static Camera[] allCameras
+        {
+            get
+            {
+                var l = new System.Collections.Generic.List<Camera>();
+                foreach (var c in FindObjectsOfType<Camera>()) if (c != null && c.enabled && c.gameObject.activeInHierarchy) l.Add(c);
+                return l.ToArray();
+            }
+        }
+        public static int allCamerasCount => allCameras.Length;
+
+        public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
+        public int pixelWidth => Math.Max(1, (int)Math.Round(pixelRect.width));
+        public int pixelHeight => Math.Max(1, (int)Math.Round(pixelRect.height));
+        public float aspect { get => m_Aspect > 0f ? m_Aspect : (float)pixelWidth / pixelHeight; set => m_Aspect = value; }
+        public void ResetAspect() { m_Aspect = -1f; }
+
+        // View space as in Unity/OpenGL: camera looks down -z (its transform looks down +z).
+        public Matrix4x4 worldToCameraMatrix
+        {
+            get
+            {
+                Quaternion inv = Quaternion.Inverse(transform.rotation);
+                Matrix4x4 m = Matrix4x4.Rotate(inv) * Matrix4x4.Translate(-transform.position);
+                m.m20 = -m.m20; m.m21 = -m.m21; m.m22 = -m.m22; m.m23 = -m.m23;
+                return m;
+            }
+        }
+        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
+        public Matrix4x4 projectionMatrix =>
+            orthographic
+                ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
+                : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+
+        // x, y in 0..1 across the view, z = distance in front of the camera (world units).
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            Vector3 v = worldToCameraMatrix.MultiplyPoint3x4(p);
+            Vector4 c = projectionMatrix * new Vector4(v.x, v.y, v.z, 1f);
+            float w = c.w == 0f ? 1e-7f : c.w;
+            return new Vector3((c.x / w + 1f) * 0.5f, (c.y / w + 1f) * 0.5f, -v.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 v = WorldToViewportPoint(p);
+            Rect r = pixelRect;
+            return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            float nx = v.x * 2f - 1f, ny = v.y * 2f - 1f, x, y;
+            if (orthographic) { x = nx * orthographicSize * aspect; y = ny * orthographicSize; }
+            else
+            {
+                float t = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
+                x = nx * v.z * t * aspect; y = ny * v.z * t;
+            }
+            return transform.position + transform.rotation * new Vector3(x, y, v.z);
+        }
+        public Vector3 ScreenToViewportPoint(Vector3 s)
+        {
+            Rect r = pixelRect;
+            return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z);
+        }
+        public Vector3 ViewportToScreenPoint(Vector3 v)
+        {
+            Rect r = pixelRect;
+            return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
+        public Ray ViewportPointToRay(Vector3 v)
+        {
+            Vector3 o = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+            Vector3 dir = orthographic ? transform.rotation * Vector3.forward : o - transform.position;
+            return new Ray(o, dir);
+        }
+        public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
+    }
+}
