@@ -31,17 +31,16 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        bool m_Playing, m_Paused;
+        bool m_Playing;
         double m_StartedAt;
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, mute;
+        public bool loop;
         public bool playOnAwake = true;
 
-        public bool isPlaying => m_Playing && !m_Paused && clip != null && (loop || Time.s_UnscaledTime - m_StartedAt < clip.length);
-        public void Play() { m_Playing = clip != null; m_Paused = false; m_StartedAt = Time.s_UnscaledTime; }
-        public void Stop() { m_Playing = false; m_Paused = false; }
-        public void Pause() { m_Paused = true; }
+        public bool isPlaying => m_Playing && clip != null && (loop || Time.s_UnscaledTime - m_StartedAt < clip.length);
+        public void Play() { m_Playing = clip != null; m_StartedAt = Time.s_UnscaledTime; }
+        public void Stop() { m_Playing = false; }
 
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
         void OnDisable() { Stop(); }

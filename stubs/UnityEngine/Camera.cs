@@ -11,8 +11,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public int cullingMask = -1;
-        public float depth;
-        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         float m_Aspect = -1f; // negative: follow the pixel size (Screen)
 
@@ -35,17 +33,6 @@ namespace UnityEngine
                 return s_Main;
             }
         }
-
-        public static Camera[] allCameras
-        {
-            get
-            {
-                var l = new System.Collections.Generic.List<Camera>();
-                foreach (var c in FindObjectsOfType<Camera>()) if (c != null && c.enabled && c.gameObject.activeInHierarchy) l.Add(c);
-                return l.ToArray();
-            }
-        }
-        public static int allCamerasCount => allCameras.Length;
 
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
         public int pixelWidth => Math.Max(1, (int)Math.Round(pixelRect.width));
@@ -106,12 +93,5 @@ namespace UnityEngine
             return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
-        public Ray ViewportPointToRay(Vector3 v)
-        {
-            Vector3 o = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-            Vector3 dir = orthographic ? transform.rotation * Vector3.forward : o - transform.position;
-            return new Ray(o, dir);
-        }
-        public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
     }
 }

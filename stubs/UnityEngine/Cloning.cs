@@ -1,4 +1,4 @@
-// Stand-in for Unity's serializer as used by Instantiate (deep copy of a hierarchy with re-pointed references) and by scene loading (serialized fields that are null are created empty).
+// Stand-in for Unity's UnityEngine (serializer): Instantiate's deep copy of a hierarchy with re-pointed references, and scene loading's creation of serialized fields that are still null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -162,15 +162,17 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, FieldInfo[]> s_Serialized = new Dictionary<Type, FieldInfo[]>();
 
-        internal static bool HasSerializable(Type t) => t.IsDefined(typeof(SerializableAttribute), false);
+        // [Serializable] types of the game and its stand-ins (the .NET library's own [Serializable] collections do not count).
+        internal static bool HasSerializable(Type t) =>
+            t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !(t.Namespace ?? "").StartsWith("System");
         internal static bool NonSerialized(FieldInfo f) => f.IsDefined(typeof(NonSerializedAttribute), false);
 
         internal static bool IsSerializableClass(Type t) =>
             t.IsClass && !t.IsAbstract && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-            && !t.ContainsGenericParameters && HasSerializable(t) && t.Assembly == typeof(Object).Assembly;
+            && !t.ContainsGenericParameters && HasSerializable(t);
 
         static bool IsSerializableStruct(Type t) =>
-            t.IsValueType && !t.IsPrimitive && !t.IsEnum && HasSerializable(t) && t.Assembly == typeof(Object).Assembly;
+            t.IsValueType && !t.IsPrimitive && !t.IsEnum && HasSerializable(t);
 
         static bool IsElement(Type t) =>
             t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsSerializableClass(t) || IsSerializableStruct(t)

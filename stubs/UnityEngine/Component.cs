@@ -16,7 +16,6 @@ namespace UnityEngine
         public T GetComponent<T>() => m_GameObject == null ? default : m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject?.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject == null ? new T[0] : m_GameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => m_GameObject == null ? new Component[0] : m_GameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject == null ? default : m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);

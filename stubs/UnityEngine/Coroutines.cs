@@ -64,7 +64,6 @@ namespace UnityEngine
 
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         Wait m_Wait;
         int m_Frame;
@@ -76,7 +75,7 @@ namespace UnityEngine
 
         static List<Coroutine> All => Host.s_Coroutines;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
             if (Object.IsNull(owner) || (owner.m_GameObject != null && !owner.m_GameObject.activeInHierarchy))
@@ -84,7 +83,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{(Object.IsNull(owner) ? "null" : owner.name)}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            var co = new Coroutine { m_Owner = owner, m_Routine = routine };
             co.m_Stack.Push(routine);
             All.Add(co);
             co.Advance();

@@ -121,12 +121,6 @@ namespace UnityEngine
             foreach (var c in m_Components) if (c is T t) l.Add(t);
             return l.ToArray();
         }
-        public Component[] GetComponents(Type type)
-        {
-            var l = new List<Component>();
-            foreach (var c in m_Components) if (type.IsInstanceOfType(c)) l.Add(c);
-            return l.ToArray();
-        }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)

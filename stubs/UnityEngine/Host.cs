@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the Host loads the registered scene, runs frames (Start, FixedUpdate, physics, Update, coroutines, tweens, LateUpdate, end of frame, destroys) and sends the object life-cycle messages.
+// Stand-in for Unity's UnityEngine (player loop): the Host loads the registered scene, runs frames (Start, FixedUpdate, physics, Update, coroutines, tweens, LateUpdate, end of frame, destroys) and sends the object life-cycle messages.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,6 +92,7 @@ namespace UnityEngine
         {
             s_LoadRequested = false;
             DestroyAll(false);
+            Safe(() => DG.Tweening.DOTween.KillAll());
             s_Objects.Clear(); s_Roots.Clear(); s_Coroutines.Clear(); s_StartQueue.Clear(); s_DestroyQueue.Clear();
             Time.Reset(); Input.Reset(); Screen.Reset(); Application.Reset(); PlayerPrefs.Reset(); Resources.Reset();
             Social.Active = null; RemoteSettings.Reset();
@@ -302,13 +303,13 @@ namespace UnityEngine
 
         // ---- scene queries ----
 
-        internal static List<Object> SceneObjects(Type type, bool includeInactive, bool firstOnly)
+        internal static List<Object> SceneObjects(Type type, bool firstOnly)
         {
             var found = new List<Object>();
             for (int i = 0; i < s_Objects.Count; i++)
             {
                 GameObject go = s_Objects[i];
-                if (go.m_Destroyed || (includeInactive ? go.m_Transform.root.m_GameObject.m_IsPrefab : !go.activeInHierarchy)) continue;
+                if (go.m_Destroyed || !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) { found.Add(go); if (firstOnly) break; continue; }
                 var comps = go.m_Components;
                 for (int k = 0; k < comps.Count; k++)

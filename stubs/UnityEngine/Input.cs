@@ -18,10 +18,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -55,7 +52,7 @@ namespace UnityEngine
             if (s_HasTouch)
             {
                 TouchPhase phase = !s_WasDown ? TouchPhase.Began : !s_Down ? TouchPhase.Ended : s_Delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary;
-                s_Touch = new Touch { fingerId = 0, position = s_Pos, rawPosition = s_Pos, deltaPosition = s_Delta, deltaTime = Host.FrameTime, tapCount = 1, phase = phase };
+                s_Touch = new Touch { fingerId = 0, position = s_Pos, deltaPosition = s_Delta, phase = phase };
             }
             s_KeysDown = new HashSet<KeyCode>(s_PendingKeys);
             s_PendingKeys.Clear();
@@ -74,7 +71,6 @@ namespace UnityEngine
             if (index != 0 || !s_HasTouch) throw new System.ArgumentException("Index out of bounds.");
             return s_Touch;
         }
-        public static Touch[] touches => s_HasTouch ? new[] { s_Touch } : new Touch[0];
 
         public static Vector3 mousePosition => new Vector3(s_Pos.x, s_Pos.y, 0f);
         public static bool GetMouseButton(int button) => button == 0 && s_Down;
@@ -82,6 +78,5 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && !s_Down && s_WasDown;
 
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key) || (key == KeyCode.Mouse0 && GetMouseButtonDown(0));
-        public static bool GetKey(KeyCode key) => s_KeysDown.Contains(key) || (key == KeyCode.Mouse0 && s_Down);
     }
 }

@@ -36,12 +36,6 @@ namespace UnityEngine
             return obj;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (!string.IsNullOrEmpty(json)) ReadInto(objectToOverwrite, Parse(json));
-        }
-
         static JsonElement Parse(string json)
         {
             try
@@ -57,8 +51,7 @@ namespace UnityEngine
             (t.IsPrimitive && t != typeof(IntPtr) && t != typeof(UIntPtr)) || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
             || SceneFields.ElementType(t) != null || SceneFields.IsSerializableClass(t) || IsStruct(t);
 
-        static bool IsStruct(Type t) => t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Assembly == typeof(Object).Assembly
-            && (SceneFields.HasSerializable(t) || t.Namespace == "UnityEngine");
+        static bool IsStruct(Type t) => t.IsValueType && !t.IsPrimitive && !t.IsEnum && (SceneFields.HasSerializable(t) || t.Namespace == "UnityEngine");
 
         static void WriteObject(Utf8JsonWriter w, object obj, int depth)
         {

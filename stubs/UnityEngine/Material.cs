@@ -38,7 +38,6 @@ namespace UnityEngine
         Shader m_Shader;
         Dictionary<int, object> m_Props = new Dictionary<int, object>();
         public bool enableInstancing;
-        public int renderQueue = -1;
         [NonSerialized] internal Renderer instanceOwner; // the renderer that cloned this material for its .material
 
         public Material(Shader shader) { m_Shader = shader; name = shader != null ? shader.name : ""; }
@@ -49,7 +48,6 @@ namespace UnityEngine
             name = source.name;
             m_Props = new Dictionary<int, object>(source.m_Props);
             enableInstancing = source.enableInstancing;
-            renderQueue = source.renderQueue;
         }
 
         public Shader shader { get => m_Shader; set => m_Shader = value; }
@@ -80,7 +78,6 @@ namespace UnityEngine
         public void SetTexture(int id, Texture t) => m_Props[id] = t;
         public Texture GetTexture(string n) => GetTexture(Shader.PropertyToID(n));
         public Texture GetTexture(int id) => Get<Texture>(id, null);
-        public void CopyPropertiesFromMaterial(Material m) { m_Props = new Dictionary<int, object>(m.m_Props); }
     }
 
     public class Texture : Object

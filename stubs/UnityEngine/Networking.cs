@@ -1,7 +1,6 @@
-// Stand-in for Unity's WWW and UnityEngine.Networking: no network; file:// URLs and plain paths are read from disk at once.
+// Stand-in for Unity's UnityEngine (WWW, Networking): no network; file:// URLs and plain paths are read from disk at once.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -11,7 +10,6 @@ namespace UnityEngine
         public byte[] bytes { get; }
         public string error { get; }
         public bool isDone => true;
-        public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
         public override bool keepWaiting => false;
 
         public WWW(string url)
@@ -21,9 +19,6 @@ namespace UnityEngine
             if (error != null) Debug.LogWarning($"WWW {url}: {error}");
         }
 
-        public AudioClip GetAudioClip() => GetAudioClip(true, false, AudioType.UNKNOWN);
-        public AudioClip GetAudioClip(bool threeD) => GetAudioClip(threeD, false, AudioType.UNKNOWN);
-        public AudioClip GetAudioClip(bool threeD, bool stream) => GetAudioClip(threeD, stream, AudioType.UNKNOWN);
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) => AudioClip.FromWav(bytes, Path.GetFileNameWithoutExtension(url ?? ""));
 
         public void Dispose() { }

@@ -1,7 +1,4 @@
 // Stand-in for Unity's UnityEngine (objects): Object with instance ids, null-equality of destroyed objects, Destroy at the end of the frame, Instantiate as a deep copy, FindObject(s)OfType.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Object
@@ -41,33 +38,24 @@ namespace UnityEngine
             go.transform.root.gameObject.m_DontDestroyOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        // Live objects of type T on GameObjects active in the hierarchy.
+        public static T FindObjectOfType<T>() where T : Object
         {
-            var found = Host.SceneObjects(typeof(T), includeInactive, false);
+            var found = Host.SceneObjects(typeof(T), true);
+            return found.Count > 0 ? (T)found[0] : null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = Host.SceneObjects(typeof(T), false);
             var result = new T[found.Count];
             for (int i = 0; i < result.Length; i++) result[i] = (T)found[i];
             return result;
         }
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            var found = Host.SceneObjects(type, includeInactive, true);
-            return found.Count > 0 ? found[0] : null;
-        }
-        public static Object[] FindObjectsOfType(Type type) => Host.SceneObjects(type, false, false).ToArray();
 
+        // A deep copy of the GameObject hierarchy (or the copy of a component's GameObject, returning the matching component).
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, false, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, position, rotation);
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, false, position, rotation);
     }
 }

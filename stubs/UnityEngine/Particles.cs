@@ -24,7 +24,6 @@ namespace UnityEngine
 
         // Playing until stopped, or for a non-looping system until its duration plus the longest particle life has passed.
         public bool isPlaying => m_Playing && (m_Loop || Time.time - m_PlayTime < m_Duration + m_StartLifetime.MaxValue);
-        public bool isStopped => !isPlaying;
 
         public void Play() => Play(true);
         public void Play(bool withChildren)

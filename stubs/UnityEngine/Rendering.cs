@@ -8,8 +8,6 @@ namespace UnityEngine
         // Arrays are replaced, never changed in place, so a field-by-field copy of this component stays independent.
         Material[] m_Materials = new Material[0];
         bool m_Enabled = true;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Social and UnityEngine.SocialPlatforms: Social forwards to Social.Active (Play Games sets it); the default local platform logs and answers success.
+// Stand-in for Unity's UnityEngine (Social, SocialPlatforms): Social forwards to Social.Active (Play Games sets it); the default local platform logs and answers success.
 using System;
 using UnityEngine.SocialPlatforms;
 

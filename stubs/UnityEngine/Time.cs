@@ -8,8 +8,6 @@ namespace UnityEngine
         static int s_FrameCount;
 
         public static float time => (float)s_Time;
-        public static float unscaledTime => (float)s_UnscaledTime;
-        public static float realtimeSinceStartup => (float)s_Realtime;
         public static int frameCount => s_FrameCount;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = Host.FrameTime;

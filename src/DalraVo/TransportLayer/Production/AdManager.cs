@@ -5,7 +5,7 @@
  * (unit, from label, result): a rewarded video that paid its reward reports REWARD, one closed
  * early CLOSE, one that failed to play ERROR. A failed load is requested again after the next of
  * the request wait intervals (seconds, the last one repeating), waited on the container. The
- * MoPub callbacks are static, so an AdManager whose container is gone unhooks itself.
+ * SDK callbacks outlive a scene, so an AdManager whose container is gone unhooks itself.
  */
 using System;
 using System.Collections;
@@ -22,12 +22,13 @@ namespace DalraVo.TransportLayer.Production
         MonoBehaviour container;
         MoPubAdManagerConfig moPubConfig;
         UnityAdsManagerConfig unityAdsConfig;
-        UnityAdsManager unityAdsManager;
+        // One for the whole run, as the Unity Ads SDK initializes only once.
+        static UnityAdsManager unityAdsManager;
 
         bool isMoPubEnabled = true;
         bool isInterstitialEnabled = true;
         bool isBannerEnabled = true;
-        bool isHooked;
+        bool isReleased;
 
         int[] interstitialWaitIntervals = { 5, 10, 30, 60 };
         int[] rewardedWaitIntervals = { 5, 10, 30, 60 };
@@ -59,7 +60,15 @@ namespace DalraVo.TransportLayer.Production
             MoPub.LoadInterstitialPluginsForAdUnits(interstitialUnits);
             MoPub.LoadRewardedVideoPluginsForAdUnits(rewardedUnits);
             MoPub.LoadBannerPluginsForAdUnits(bannerUnits);
-            Hook(true);
+            MoPubManager.OnInterstitialLoadedEvent += OnInterstitialLoaded;
+            MoPubManager.OnInterstitialFailedEvent += OnInterstitialFailed;
+            MoPubManager.OnInterstitialDismissedEvent += OnInterstitialDismissed;
+            MoPubManager.OnAdLoadedEvent += OnBannerLoaded;
+            MoPubManager.OnRewardedVideoLoadedEvent += OnRewardedVideoLoaded;
+            MoPubManager.OnRewardedVideoFailedEvent += OnRewardedVideoFailed;
+            MoPubManager.OnRewardedVideoFailedToPlayEvent += OnRewardedVideoFailedToPlay;
+            MoPubManager.OnRewardedVideoReceivedRewardEvent += OnRewardedVideoReceivedReward;
+            MoPubManager.OnRewardedVideoClosedEvent += OnRewardedVideoClosed;
         }
 
         public void InitializeUnityAds(MonoBehaviour container, UnityAdsManagerConfig unityAdsManagerConfig)
@@ -68,10 +77,13 @@ namespace DalraVo.TransportLayer.Production
                 this.container = container;
             unityAdsConfig = unityAdsManagerConfig;
 
-            unityAdsManager = new UnityAdsManager();
-            unityAdsManager.OnInterstitialShowEvent += (unitId, result) => OnInterstitialShowEvent?.Invoke(unitId, result);
-            unityAdsManager.OnRewardedShowEvent += (unitId, from, result) => OnRewardedVideoShowEvent?.Invoke(unitId, from, result);
-            unityAdsManager.Initialize(unityAdsConfig.gameId, unityAdsConfig.interstitialPlacement, unityAdsConfig.rewardedPlacement);
+            if (unityAdsManager == null)
+            {
+                unityAdsManager = new UnityAdsManager();
+                unityAdsManager.Initialize(unityAdsConfig.gameId, unityAdsConfig.interstitialPlacement, unityAdsConfig.rewardedPlacement);
+            }
+            unityAdsManager.OnInterstitialShowEvent += OnUnityInterstitialShow;
+            unityAdsManager.OnRewardedShowEvent += OnUnityRewardedShow;
         }
 
         public bool IsMoPubSdkInitialized()
@@ -348,7 +360,7 @@ namespace DalraVo.TransportLayer.Production
         #region Helpers
         bool IsUnityPlacement(string adUnitId)
         {
-            return unityAdsManager != null && !string.IsNullOrEmpty(adUnitId)
+            return unityAdsManager != null && unityAdsConfig != null && !string.IsNullOrEmpty(adUnitId)
                 && (adUnitId == unityAdsConfig.interstitialPlacement || adUnitId == unityAdsConfig.rewardedPlacement);
         }
 
@@ -378,35 +390,27 @@ namespace DalraVo.TransportLayer.Production
             action();
         }
 
+        void OnUnityInterstitialShow(string placementId, AdResult result)
+        {
+            if (Alive())
+                OnInterstitialShowEvent?.Invoke(placementId, result);
+        }
+
+        void OnUnityRewardedShow(string placementId, string from, AdResult result)
+        {
+            if (Alive())
+                OnRewardedVideoShowEvent?.Invoke(placementId, from, result);
+        }
+
         // False once the container (the TransportLayer of a scene since unloaded) is destroyed; the
-        // static MoPub callbacks are then let go.
+        // static MoPub and Unity Ads callbacks are then let go.
         bool Alive()
         {
             if (container != null)
                 return true;
-            Hook(false);
-            return false;
-        }
-
-        void Hook(bool hook)
-        {
-            if (hook == isHooked)
-                return;
-            isHooked = hook;
-            if (hook)
+            if (!isReleased)
             {
-                MoPubManager.OnInterstitialLoadedEvent += OnInterstitialLoaded;
-                MoPubManager.OnInterstitialFailedEvent += OnInterstitialFailed;
-                MoPubManager.OnInterstitialDismissedEvent += OnInterstitialDismissed;
-                MoPubManager.OnAdLoadedEvent += OnBannerLoaded;
-                MoPubManager.OnRewardedVideoLoadedEvent += OnRewardedVideoLoaded;
-                MoPubManager.OnRewardedVideoFailedEvent += OnRewardedVideoFailed;
-                MoPubManager.OnRewardedVideoFailedToPlayEvent += OnRewardedVideoFailedToPlay;
-                MoPubManager.OnRewardedVideoReceivedRewardEvent += OnRewardedVideoReceivedReward;
-                MoPubManager.OnRewardedVideoClosedEvent += OnRewardedVideoClosed;
-            }
-            else
-            {
+                isReleased = true;
                 MoPubManager.OnInterstitialLoadedEvent -= OnInterstitialLoaded;
                 MoPubManager.OnInterstitialFailedEvent -= OnInterstitialFailed;
                 MoPubManager.OnInterstitialDismissedEvent -= OnInterstitialDismissed;
@@ -416,7 +420,13 @@ namespace DalraVo.TransportLayer.Production
                 MoPubManager.OnRewardedVideoFailedToPlayEvent -= OnRewardedVideoFailedToPlay;
                 MoPubManager.OnRewardedVideoReceivedRewardEvent -= OnRewardedVideoReceivedReward;
                 MoPubManager.OnRewardedVideoClosedEvent -= OnRewardedVideoClosed;
+                if (unityAdsManager != null)
+                {
+                    unityAdsManager.OnInterstitialShowEvent -= OnUnityInterstitialShow;
+                    unityAdsManager.OnRewardedShowEvent -= OnUnityRewardedShow;
+                }
             }
+            return false;
         }
 
         void SendAnalyticEvent(string eventName)
