@@ -816,7 +816,7 @@ public class TimeOutPanel : Panel {
 
             for (int i = 0; i < GameManager.Instance.coinParameters.soloPercentageForExtraCoin.Length; i++)
             {
-                if (GameManager.Instance.player.totalFreeModePercentage <= GameManager.Instance.coinParameters.soloPercentageForExtraCoin[i])
+                if (GameManager.Instance.player.totalFreeModePercentage >= GameManager.Instance.coinParameters.soloPercentageForExtraCoin[i])
                 {
                     gainedCoinCount += GameManager.Instance.coinParameters.extraCoinForSoloPercentage[i];
                     break;

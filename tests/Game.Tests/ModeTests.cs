@@ -246,6 +246,21 @@ public class ModeTests : Play
     }
 
     [Theory]
+    [InlineData(1, 300)]
+    [InlineData(0, 200)]
+    public void SoloEarnsTheExtraCoinsOnlyFromItsPercentageUp(int eaten, int coins)
+    {
+        Begin("SoloRun");
+        Game.coinParameters.soloPercentageForExtraCoin = new[] { 10 };
+        Do("wait 3");
+        for (int i = 0; i < eaten; i++)
+            Do("call Ann AddEatScore 10");
+        Do("wait 4", "wait 2.5", "tap RevivePanel/ExitButton", "wait 5");
+        Assert.Equal(Panel.Type.TimeOut, UIManager.Instance.GetCurrentPanelType());
+        Assert.Equal(coins, Save.totalCoins);
+    }
+
+    [Theory]
     [InlineData("Elimination", "failad|tap ClaimBadgeButton", Panel.Type.Game, 1)]
     [InlineData("Elimination", "tap NextLevelButton", Panel.Type.Game, 2)]
     [InlineData("Classic", "tap SkinUnlockPanel/OkButton|wait 2|failad|tap ClaimBadgeButton|wait 1", Panel.Type.Main, 1)]
