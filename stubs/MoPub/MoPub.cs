@@ -1,6 +1,7 @@
 // Stand-in for the MoPub Unity SDK (MoPub, MoPubManager events, AdPosition, Reward; global types as in the SDK):
 // a requested ad is ready at once; showing it reports closed (a rewarded one first its reward) on a later frame;
-// banners log. Host/test switch: MoPub.FailNextAd makes the next rewarded video fail to play.
+// banners log. Host/test switches: MoPub.FailNextAd makes the next rewarded video fail to play; MoPub.SkipNextAd makes the
+// player close it before its reward.
 using System;
 using System.Collections.Generic;
 using DalraVo.TransportLayer;
@@ -40,7 +41,7 @@ public static class MoPubManager
 
 public static class MoPub
 {
-    public static bool FailNextAd;
+    public static bool FailNextAd, SkipNextAd;
 
     static readonly HashSet<string> interstitials = new HashSet<string>(), rewardedVideos = new HashSet<string>();
     static readonly Dictionary<string, Reward> selectedRewards = new Dictionary<string, Reward>();
@@ -106,11 +107,13 @@ public static class MoPub
             LaterFrame.Run(() => MoPubManager.RewardedVideoFailedToPlay(adUnitId, error));
             return;
         }
+        bool skip = SkipNextAd;
+        SkipNextAd = false;
         Reward reward = selectedRewards.TryGetValue(adUnitId, out Reward r) ? r : DefaultReward;
-        Log("rewarded video " + adUnitId + " shown, rewarded " + reward + ", closed");
+        Log("rewarded video " + adUnitId + " shown, " + (skip ? "skipped" : "rewarded " + reward) + ", closed");
         LaterFrame.Run(() =>
         {
-            MoPubManager.RewardedVideoReceivedReward(adUnitId, reward.Label, reward.Amount);
+            if (!skip) MoPubManager.RewardedVideoReceivedReward(adUnitId, reward.Label, reward.Amount);
             MoPubManager.RewardedVideoClosed(adUnitId);
         });
     }
