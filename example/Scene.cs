@@ -569,7 +569,7 @@ public static class Scene
         Skin(parent, "classic", "Crowned", "Win a Classic match.", "You won a Classic match!", new Color(1f, 0.8f, 0.1f), s => s.totalWinsInClassicMode = 1);
         Skin(parent, "solo", "Wrecker", "Destroy 50% of a Solo Run map.", "You destroyed half the map!", new Color(0.4f, 0.8f, 0.8f), s => s.soloModePercentage = 50f);
         Skin(parent, "badge", "Collector", "Claim a badge.", "You claimed a badge!", new Color(0.9f, 0.5f, 0.7f), s => s.claimBadgeCount = 1);
-        Skin(parent, "days", "Regular", "Play on 2 days.", "You came back!", new Color(0.5f, 0.5f, 0.5f), s => s.gameOpenedDaysCount = 2);
+        Skin(parent, "days", "Regular", "Come back on 2 more days.", "You came back!", new Color(0.5f, 0.5f, 0.5f), s => s.gameOpenedDaysCount = 2);
         Skin(parent, "watchad", "Viewer", "Watch an ad.", "Thanks for watching!", new Color(0.3f, 0.3f, 0.9f), s => { s.watchAdCount = 1; s.watchAdCooldown = 1; });
         Skin(parent, "coins", "Golden", "Unlock with coins.", "Bought with coins!", new Color(0.9f, 0.7f, 0.2f), s => { s.canUnlockWithCoin = true; s.coinCountToUnlock = 300; });
         Skin(parent, "facebook", "Liker", "Like us on Facebook.", "Thanks for the like!", new Color(0.2f, 0.3f, 0.7f), s => s.isFacebookSkin = true);
