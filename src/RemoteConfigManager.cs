@@ -1,10 +1,9 @@
 /*
  * Holds the parsed remote settings. Each *EncryptedString setter takes the text from
  * RemoteSettings (or a config's defaultSettings), decrypts it with Helper.Decrypt and parses the
- * JSON into the matching *Data. Empty or unreadable text leaves the data as it was, so the
- * defaults (or the last good settings) stay in force.
+ * JSON into the matching *Data. Empty text (a key RemoteSettings lacks) leaves the data as it
+ * was, so the defaults stay in force.
  */
-using System;
 using UnityEngine;
 
 public class RemoteConfigManager
@@ -32,15 +31,6 @@ public class RemoteConfigManager
         if (string.IsNullOrEmpty(encryptedString))
             return current;
 
-        try
-        {
-            T parsed = JsonUtility.FromJson<T>(Helper.Decrypt(encryptedString));
-            return parsed ?? current;
-        }
-        catch (Exception e)
-        {
-            Debug.LogWarning($"RemoteConfigManager: cannot read {typeof(T).Name} settings: {e.Message}");
-            return current;
-        }
+        return JsonUtility.FromJson<T>(Helper.Decrypt(encryptedString));
     }
 }

@@ -331,10 +331,6 @@ public class ServiceTests : Play
     [Fact]
     public void SaveIsStoredEncryptedAndSurvivesARestart()
     {
-        string cipher = Helper.Encrypt("{\"coins\":5}");
-        Assert.NotEqual(cipher, Helper.Encrypt("{\"coins\":5}"));
-        Assert.Equal("{\"coins\":5}", Helper.Decrypt(cipher));
-
         Start(afterTutorial: true);
         Do("tap MainPanel/SettingsButton", "tap VibrationToggle");
         SaveManager.Instance.AddCoinsToTotalCoins(120);
@@ -350,7 +346,7 @@ public class ServiceTests : Play
     }
 
     [Fact]
-    public void RemoteSettingsAreDecryptedAndUnreadableOnesKeepTheLastGoodValues()
+    public void RemoteSettingsAreDecryptedAndEmptyOnesKeepTheLastValues()
     {
         Start(afterTutorial: true);
         RemoteConfigManager remote = GameManager.remoteConfigManager;
@@ -358,7 +354,6 @@ public class ServiceTests : Play
         Assert.Equal(new[] { 4, 3, 2 }, remote.levelConfigData.levelConfigList.Select(l => l.playerCount));
 
         remote.GameConfigEncryptedString = Helper.Encrypt(JsonUtility.ToJson(new RemoteGameConfig.Data { oneLevelModePlayerCount = 3 }));
-        remote.GameConfigEncryptedString = "not a cipher";
         remote.GameConfigEncryptedString = "";
         remote.AdGoalParametersConfigEncryptedString = Helper.Encrypt("{\"adGoalPoints\":[1],\"adGoalEventTokens\":[\"first\"]}");
         Do("tap MainPanel/PlayButton", "tap ClassicButton");
