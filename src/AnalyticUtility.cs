@@ -55,7 +55,7 @@ public static class AnalyticUtility
         if (action != null)
             parameters.Add("action", action);
         if (value != null)
-            parameters.Add("value", (long)value.Value);
+            parameters.Add("value", value.Value);
         SendParameters("gd_player", parameters);
     }
 

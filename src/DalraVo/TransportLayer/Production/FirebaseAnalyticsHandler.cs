@@ -75,11 +75,11 @@ namespace DalraVo.TransportLayer.Production
                 }
                 else if (parameters.Values.ElementAt(i).GetType() == typeof(float) || parameters.Values.ElementAt(i).GetType() == typeof(double))
                 {
-                    parameterArray[i] = new Parameter(parameters.Keys.ElementAt(i), (double)parameters.Values.ElementAt(i));
+                    parameterArray[i] = new Parameter(parameters.Keys.ElementAt(i), System.Convert.ToDouble(parameters.Values.ElementAt(i)));
                 }
                 else if (parameters.Values.ElementAt(i).GetType() == typeof(int) || parameters.Values.ElementAt(i).GetType() == typeof(long))
                 {
-                    parameterArray[i] = new Parameter(parameters.Keys.ElementAt(i), (long)parameters.Values.ElementAt(i));
+                    parameterArray[i] = new Parameter(parameters.Keys.ElementAt(i), System.Convert.ToInt64(parameters.Values.ElementAt(i)));
                 }
                 else
                 {
