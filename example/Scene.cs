@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Linq;
 using DalraVo.TransportLayer;
 using RuntimeInspectorNamespace;
 using TMPro;
@@ -57,6 +58,8 @@ public static class Scene
 
         GameManager gm = gmRoot.AddComponent<GameManager>();
         gm.gameConfig = config;
+        foreach (GameManager.Level level in config.levels.Concat(config.freeModeLevels)) // hints over a target, after GameManager wakes
+            Child(level.levelParent.transform.GetChild(0), "TargetIcon").AddComponent<TargetIcon>().transform.localPosition = Vector3.up * 2f;
         gm.player = playerSnake;
         gm.tutorialLines = tutorialLines;
         gm.firstSpawnTransformForElimination = config.levels[0].spawnPointParent.GetChild(0);

@@ -286,4 +286,19 @@ public class PlayTests : Play
         Assert.Equal(places[Array.IndexOf(Game.GetCurrentLevel().targetArray, eaten)], eaten.transform.localPosition);
         Assert.All(eaten.colliderArray, c => Assert.False(c.enabled));
     }
+
+    [Fact]
+    public void TargetHintsShowOnTheFirstRoundOnlyAndHideThreeSecondsIntoIt()
+    {
+        Start(afterTutorial: true);
+        GameObject hint = Game.gameConfig.levels[0].targetIconArray[0].gameObject;
+        Do("tap MainPanel/PlayButton", "tap EliminationButton", "wait 3");
+        Assert.True(hint.activeInHierarchy);
+        Do("wait 3");
+        Assert.False(hint.activeSelf);
+
+        Game.playCount = 1;
+        hint.SetActive(true);
+        Assert.False(hint.activeSelf);
+    }
 }
