@@ -31,14 +31,12 @@ public static class AnalyticUtility
 
     public static void SendEvent(string eventName, params AnalyticPlatform[] platforms)
     {
-        if (TransportLayer.AnalyticManager != null)
-            TransportLayer.AnalyticManager.SendEvent(eventName, platforms == null || platforms.Length == 0 ? allPlatforms : platforms);
+        TransportLayer.AnalyticManager.SendEvent(eventName, platforms.Length == 0 ? allPlatforms : platforms);
     }
 
     public static void SendEvent(string eventName, float value)
     {
-        if (TransportLayer.AnalyticManager != null)
-            TransportLayer.AnalyticManager.SendEvent(eventName, value);
+        TransportLayer.AnalyticManager.SendEvent(eventName, value);
     }
 
     public static void LogUI_ButtonEvent(string panel, string button, string detail = null)
@@ -61,7 +59,6 @@ public static class AnalyticUtility
 
     static void SendParameters(string eventName, Dictionary<string, object> parameters)
     {
-        if (TransportLayer.AnalyticManager != null)
-            TransportLayer.AnalyticManager.SendEvent(eventName, parameters);
+        TransportLayer.AnalyticManager.SendEvent(eventName, parameters);
     }
 }

@@ -22,15 +22,13 @@ public static class AppTrackingAnalyticUtility
     public static void CheckAndSendAppTrackingAdGoalEvent()
     {
         AdGoalParameters parameters = GameManager.Instance.appTrackingAdGoalParameters;
-        if (parameters == null || parameters.adGoalPoints == null || parameters.adGoalEventTokens == null)
-            return;
 
         int points = SaveManager.Instance.GetAppTrackingAdGoalPoints();
         int index = SaveManager.Instance.GetAppTrackingAdGoalIndex();
 
-        while (index < parameters.adGoalPoints.Count && index < parameters.adGoalEventTokens.Count && points >= parameters.adGoalPoints[index])
+        while (index < parameters.adGoalPoints.Count && points >= parameters.adGoalPoints[index])
         {
-            TrackEvent(new AppTrackingEvent(parameters.adGoalEventTokens[index])
+            TransportLayer.AppTrackingManager.TrackEvent(new AppTrackingEvent(parameters.adGoalEventTokens[index])
                 .AddCallbackParameter("ad_goal_points", parameters.adGoalPoints[index].ToString()));
             SaveManager.Instance.AddAppTrackingAdGoalIndex();
             index = SaveManager.Instance.GetAppTrackingAdGoalIndex();
@@ -39,33 +37,21 @@ public static class AppTrackingAnalyticUtility
 
     public static void InterstitialAdEvent(string mediation)
     {
-        TrackEvent(new AppTrackingEvent(Config()?.interstitialAdEventToken).AddCallbackParameter("mediation", mediation));
+        TransportLayer.AppTrackingManager.TrackEvent(new AppTrackingEvent(TransportLayer.AppTrackingManagerConfig.interstitialAdEventToken).AddCallbackParameter("mediation", mediation));
     }
 
     public static void RewardedAdEvent(string mediation)
     {
-        TrackEvent(new AppTrackingEvent(Config()?.rewardedAdEventToken).AddCallbackParameter("mediation", mediation));
+        TransportLayer.AppTrackingManager.TrackEvent(new AppTrackingEvent(TransportLayer.AppTrackingManagerConfig.rewardedAdEventToken).AddCallbackParameter("mediation", mediation));
     }
 
     public static void LevelEvent(int level)
     {
-        TrackEvent(new AppTrackingEvent(Config()?.levelEventToken).AddCallbackParameter("level", level.ToString()));
+        TransportLayer.AppTrackingManager.TrackEvent(new AppTrackingEvent(TransportLayer.AppTrackingManagerConfig.levelEventToken).AddCallbackParameter("level", level.ToString()));
     }
 
     public static void TutorialCompletedEvent()
     {
-        TrackEvent(new AppTrackingEvent(Config()?.tutorialCompletedEventToken));
-    }
-
-    static AppTrackingManagerConfig Config()
-    {
-        return TransportLayer.AppTrackingManagerConfig;
-    }
-
-    // Events without a configured token, or before TransportLayer has started, are left out.
-    static void TrackEvent(AppTrackingEvent trackingEvent)
-    {
-        if (TransportLayer.AppTrackingManager != null && !string.IsNullOrEmpty(trackingEvent.EventToken))
-            TransportLayer.AppTrackingManager.TrackEvent(trackingEvent);
+        TransportLayer.AppTrackingManager.TrackEvent(new AppTrackingEvent(TransportLayer.AppTrackingManagerConfig.tutorialCompletedEventToken));
     }
 }

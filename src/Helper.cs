@@ -28,7 +28,7 @@ public static class Helper
         {
             aes.Key = key;
             aes.GenerateIV();
-            byte[] plain = Encoding.UTF8.GetBytes(plainText ?? string.Empty);
+            byte[] plain = Encoding.UTF8.GetBytes(plainText);
             byte[] cipher = aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
             byte[] result = new byte[aes.IV.Length + cipher.Length];
             aes.IV.CopyTo(result, 0);

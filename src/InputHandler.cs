@@ -11,7 +11,6 @@ public static class InputHandler
 {
     static bool isHeld;
     static Vector2 dragOrigin;
-    static int lastFrame = -1;
 
     public static Vector3 Get3DInput()
     {
@@ -19,14 +18,12 @@ public static class InputHandler
         bool began;
         bool held = GetPointer(out position, out began);
 
-        // A press that began now, or calls that stopped for a while (input unread outside the
-        // game), start a new drag.
-        if (!held || !isHeld || began || Time.frameCount > lastFrame + 5)
+        // A press that began now, or one the last call did not see held, starts a new drag.
+        if (!isHeld || began)
         {
             dragOrigin = position;
         }
         isHeld = held;
-        lastFrame = Time.frameCount;
 
         if (!held)
         {
@@ -34,16 +31,11 @@ public static class InputHandler
         }
 
         Vector2 drag = position - dragOrigin;
-        float maxSize = GameManager.Instance != null ? GameManager.Instance.gameConfig.maxJoystickSize : 0f;
+        float maxSize = GameManager.Instance.gameConfig.maxJoystickSize;
 
-        if (maxSize > 0f && drag.magnitude > maxSize)
+        if (drag.magnitude > maxSize)
         {
             dragOrigin = position - drag.normalized * maxSize;
-        }
-
-        if (drag.sqrMagnitude < 1f)
-        {
-            return Vector3.zero;
         }
 
         return new Vector3(drag.x, 0f, drag.y);

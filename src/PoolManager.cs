@@ -44,15 +44,7 @@ public class PoolManager : MonoBehaviour
 
     public GameObject Spawn(string poolName, Vector3? position, Quaternion? rotation, Transform parent = null)
     {
-        ObjectPool pool = GetObjectPool(poolName);
-
-        if (pool == null)
-        {
-            Debug.LogError(string.Format("PoolManager: no pool named {0}.", poolName));
-            return null;
-        }
-
-        GameObject temp = pool.GetNextObject();
+        GameObject temp = GetObjectPool(poolName).GetNextObject();
 
         if (parent != null)
         {
@@ -79,13 +71,6 @@ public class PoolManager : MonoBehaviour
         ObjectPool pool = GetObjectPool(poolName);
 
         obj.SetActive(false);
-
-        if (pool == null)
-        {
-            Debug.LogError(string.Format("PoolManager: no pool named {0}.", poolName));
-            return;
-        }
-
         obj.transform.SetParent(pool.pool.transform, false);
 
         if (!pool.passiveObjectsDictionary.ContainsKey(obj.GetInstanceID()))
@@ -140,13 +125,7 @@ public class PoolManager : MonoBehaviour
                 int key = passiveObjectsDictionary.Keys.First();
                 GameObject temp = passiveObjectsDictionary[key];
                 passiveObjectsDictionary.Remove(key);
-
-                if (temp != null)
-                {
-                    return temp;
-                }
-
-                return GetNextObject();
+                return temp;
             }
 
             return CreateObject();

@@ -19,7 +19,7 @@ public class SaveState
     public int totalCoins;
     public List<int> bestEatenObjectCountInLevelList = new List<int>();
 
-    public bool isFirstPlay = true;
+    public bool isFirstPlay;
     public int defaultSkinColorId;
     public bool isActiveVibration = true;
 
@@ -47,10 +47,10 @@ public class SaveState
     public int playCountForClassic;
     public int playCountForSoloMode;
 
-    public string selectedSkinUUID = string.Empty;
+    public string selectedSkinUUID;
     public List<SkinStatus> skinStatusList = new List<SkinStatus>();
 
-    public string lastGameOpenedDate = string.Empty;
+    public string lastGameOpenedDate;
     public int gameOpenedDaysCount = -1;
 
     public int appTrackingAdGoalIndexNew;
@@ -60,8 +60,8 @@ public class SaveState
     public class SkinStatus
     {
         public string UUID;
-        public bool isLocked = true;
+        public bool isLocked;
         public int watchAdCount;
-        public string lastAdTime = string.Empty;
+        public string lastAdTime;
     }
 }

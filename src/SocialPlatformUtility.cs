@@ -4,7 +4,6 @@
  * scores reached while signed out were never sent.
  */
 using DalraVo.TransportLayer;
-using UnityEngine;
 
 public static class SocialPlatformUtility
 {
@@ -16,8 +15,7 @@ public static class SocialPlatformUtility
 
     public static void SocialPlatformManager_AuthenticateCallback(bool success)
     {
-        Debug.Log("Social platform sign-in " + (success ? "succeeded" : "failed"));
-        if (!success || SaveManager.Instance == null)
+        if (!success)
             return;
 
         SaveState state = SaveManager.Instance.state;

@@ -39,15 +39,6 @@ namespace DG.Tweening
 
         public static Sequence Sequence() => new Sequence();
 
-        // Kills the tweens whose target is the given object; with complete, they jump to their end first.
-        public static int Kill(object target, bool complete = false)
-        {
-            int count = 0;
-            foreach (var t in tweens.ToArray())
-                if (t.active && t.sequenceParent == null && Equals(t.target, target)) { t.Kill(complete); count++; }
-            return count;
-        }
-
         public static int KillAll(bool complete = false)
         {
             int count = 0;

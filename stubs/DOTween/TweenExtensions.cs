@@ -22,8 +22,6 @@ namespace DG.Tweening
 
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.ease = ease; return t; }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { if (t != null && !t.Locked) t.isRelative = isRelative; return t; }
-        // true: the tween ignores Time.timeScale.
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.ignoreTimeScale = isIndependentUpdate; return t; }
 
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
@@ -48,10 +46,6 @@ namespace DG.Tweening
             t.DoKill();
         }
 
-        public static void Complete(this Tween t) { if (t != null) t.DoComplete(); }
         public static bool IsActive(this Tween t) => t != null && t.active;
-        public static float Duration(this Tween t, bool includeLoops = true) => t == null ? 0f : includeLoops ? t.FullDuration : t.duration;
-        public static float Elapsed(this Tween t, bool includeLoops = true)
-            => t == null ? 0f : includeLoops ? t.position : t.position - t.loop * t.duration;
     }
 }

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace Firebase
 {
-    public enum DependencyStatus { Available, UnavailableDisabled, UnavailableInvalid, UnavilableMissing, UnavailablePermission, UnavailableUpdaterequired, UnavailableUpdating, UnavailableOther }
+    public enum DependencyStatus { Available }
 
     public static class FirebaseApp
     {
@@ -22,13 +22,6 @@ namespace Firebase
     {
         public FirebaseTask(T result) { Result = result; }
         public T Result { get; }
-        public bool IsCompleted => true;
-        public bool IsFaulted => false;
-        public bool IsCanceled => false;
-        public AggregateException Exception => null;
         public void ContinueWith(Action<FirebaseTask<T>> next) { next(this); }
-        public FirebaseTask<R> ContinueWith<R>(Func<FirebaseTask<T>, R> next) => new FirebaseTask<R>(next(this));
-        public TaskAwaiter<T> GetAwaiter() => Task.FromResult(Result).GetAwaiter();
-        public static implicit operator Task<T>(FirebaseTask<T> t) => Task.FromResult(t.Result);
     }
 }

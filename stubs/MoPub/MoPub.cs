@@ -8,7 +8,7 @@ using DalraVo.TransportLayer;
 using SdkStandIns;
 using UnityEngine;
 
-public enum AdPosition { TopLeft, TopCenter, TopRight, Centered, BottomLeft, BottomCenter, BottomRight }
+public enum AdPosition { TopLeft, TopCenter, TopRight, Centered, BottomLeft, BottomCenter }
 
 public struct Reward
 {
@@ -20,20 +20,15 @@ public struct Reward
 public static class MoPubManager
 {
     public static event Action<string, float> OnAdLoadedEvent;
-    public static event Action<string> OnInterstitialLoadedEvent;
     public static event Action<string, string> OnInterstitialFailedEvent;
     public static event Action<string> OnInterstitialDismissedEvent;
-    public static event Action<string> OnRewardedVideoLoadedEvent;
-    public static event Action<string, string> OnRewardedVideoFailedEvent;
     public static event Action<string, string> OnRewardedVideoFailedToPlayEvent;
     public static event Action<string, string, float> OnRewardedVideoReceivedRewardEvent;
     public static event Action<string> OnRewardedVideoClosedEvent;
 
     internal static void AdLoaded(string unit, float height) => OnAdLoadedEvent?.Invoke(unit, height);
-    internal static void InterstitialLoaded(string unit) => OnInterstitialLoadedEvent?.Invoke(unit);
     internal static void InterstitialFailed(string unit, string error) => OnInterstitialFailedEvent?.Invoke(unit, error);
     internal static void InterstitialDismissed(string unit) => OnInterstitialDismissedEvent?.Invoke(unit);
-    internal static void RewardedVideoLoaded(string unit) => OnRewardedVideoLoadedEvent?.Invoke(unit);
     internal static void RewardedVideoFailedToPlay(string unit, string error) => OnRewardedVideoFailedToPlayEvent?.Invoke(unit, error);
     internal static void RewardedVideoReceivedReward(string unit, string label, float amount) => OnRewardedVideoReceivedRewardEvent?.Invoke(unit, label, amount);
     internal static void RewardedVideoClosed(string unit) => OnRewardedVideoClosedEvent?.Invoke(unit);
@@ -70,7 +65,6 @@ public static class MoPub
     public static void RequestInterstitialAd(string adUnitId)
     {
         interstitials.Add(adUnitId);
-        LaterFrame.Run(() => MoPubManager.InterstitialLoaded(adUnitId));
     }
     public static bool IsInterstitialReady(string adUnitId) => interstitials.Contains(adUnitId);
 
@@ -89,7 +83,6 @@ public static class MoPub
     public static void RequestRewardedVideo(string adUnitId)
     {
         rewardedVideos.Add(adUnitId);
-        LaterFrame.Run(() => MoPubManager.RewardedVideoLoaded(adUnitId));
     }
     public static bool HasRewardedVideo(string adUnitId) => rewardedVideos.Contains(adUnitId);
     public static List<Reward> GetAvailableRewards(string adUnitId) => new List<Reward> { DefaultReward };

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace MoreMountains.NiceVibrations
 {
-    public enum HapticTypes { Selection, Success, Warning, Failure, LightImpact, MediumImpact, HeavyImpact, RigidImpact, SoftImpact, None }
+    public enum HapticTypes { Selection, Success, Warning, Failure, LightImpact }
 
     public static class MMVibrationManager
     {

@@ -1,10 +1,10 @@
 // Stand-in for the OneSignal Unity SDK: StartInit's builder registers the handlers; state queries answer from what was set;
-// the host delivers notifications with OneSignal.Receive / OneSignal.Open.
+// the host delivers notification openings with OneSignal.Open.
 using System.Collections.Generic;
 
 public static class OneSignal
 {
-    public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+    public enum OSInFocusDisplayOption { None, InAppAlert }
     public delegate void NotificationReceived(OSNotification notification);
     public delegate void NotificationOpened(OSNotificationOpenedResult result);
 
@@ -24,8 +24,6 @@ public static class OneSignal
     static UnityBuilder builder;
     static bool requiresConsent, consentGiven, locationShared = true;
 
-    public static bool Initialized => builder != null;
-    public static string AppId => builder?.appID;
     public static OSInFocusDisplayOption inFocusDisplayType { get; set; } = OSInFocusDisplayOption.InAppAlert;
     // Host side: what GetPermissionSubscriptionState answers (set fields here to change the device's answer).
     public static readonly OSPermissionSubscriptionState State = new OSPermissionSubscriptionState();
@@ -49,14 +47,6 @@ public static class OneSignal
     public static OSPermissionSubscriptionState GetPermissionSubscriptionState() => State;
     public static void PromptLocation() { Log("prompt location"); }
     public static void SetLocationShared(bool shared) { locationShared = shared; Log("location shared " + shared); }
-    public static bool LocationShared => locationShared;
-
-    // Host side: deliver a notification to the registered handlers (nothing happens before EndInit).
-    public static void Receive(OSNotification notification)
-    {
-        Log("received " + notification?.payload?.title);
-        builder?.notificationReceivedDelegate?.Invoke(notification);
-    }
 
     public static void Open(OSNotificationOpenedResult result)
     {
@@ -80,7 +70,7 @@ public class OSNotificationPayload
 
 public class OSNotification
 {
-    public enum DisplayType { Notification, InAppAlert, None }
+    public enum DisplayType { Notification, InAppAlert }
     public bool isAppInFocus, shown, silentNotification;
     public int androidNotificationId;
     public DisplayType displayType;

@@ -6,19 +6,12 @@ namespace Com.Google.Android.Gms.Games.Stats
 {
     public interface PlayerStats
     {
-        float getAverageSessionLength();
-        int getDaysSinceLastPlayed();
-        int getNumberOfPurchases();
-        int getNumberOfSessions();
-        float getSessionPercentile();
-        float getSpendPercentile();
     }
 
     public class Stats_LoadPlayerStatsResultObject : Stats_LoadPlayerStatsResult
     {
         readonly Status status;
         readonly PlayerStats playerStats;
-        public Stats_LoadPlayerStatsResultObject(Status status, PlayerStats playerStats) { this.status = status; this.playerStats = playerStats; }
         public Status getStatus() => status;
         public PlayerStats getPlayerStats() => playerStats;
     }

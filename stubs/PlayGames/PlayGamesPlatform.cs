@@ -13,7 +13,6 @@ namespace GooglePlayGames
     public class PlayGamesLocalUser : ILocalUser
     {
         public string userName => authenticated ? "Local Player" : "";
-        public string id => authenticated ? "local-player" : "";
         public bool authenticated { get; internal set; }
         public void Authenticate(Action<bool> callback) => PlayGamesPlatform.Instance.Authenticate(callback);
     }
@@ -22,7 +21,6 @@ namespace GooglePlayGames
     {
         static PlayGamesPlatform instance;
         public static bool DebugLogEnabled { get; set; }
-        public static PlayGamesClientConfiguration Configuration { get; private set; } = PlayGamesClientConfiguration.DefaultConfiguration;
         public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
 
         readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
@@ -30,7 +28,6 @@ namespace GooglePlayGames
         public readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
         public readonly Dictionary<string, int> Increments = new Dictionary<string, int>();
 
-        public static void InitializeInstance(PlayGamesClientConfiguration configuration) { Configuration = configuration; }
 
         // A world reset (Host.Reset clears Social.Active) gives a fresh platform: nobody signed in, nothing reported.
         public static PlayGamesPlatform Activate()
@@ -42,7 +39,6 @@ namespace GooglePlayGames
         }
 
         public ILocalUser localUser => user;
-        public bool IsAuthenticated() => user.authenticated;
 
         public void Authenticate(Action<bool> callback)
         {

@@ -19,7 +19,6 @@ namespace UnityEngine.UI.Extensions
 
         [NonSerialized] private int _currentPage;
         [NonSerialized] private bool _started;
-        public int CurrentPage => _started ? _currentPage : StartingScreen;
 
         private void Start()
         {

@@ -14,8 +14,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<Delegate> calls;
 
         protected void Add(Delegate call) { if (call != null) (calls ??= new List<Delegate>()).Add(call); }
-        protected void Remove(Delegate call) { if (calls == null) return; int i = calls.LastIndexOf(call); if (i >= 0) calls.RemoveAt(i); }
-        public void RemoveAllListeners() => calls?.Clear();
         // Snapshot, so listeners added or removed during Invoke take effect on the next Invoke.
         protected Delegate[] Snapshot() => calls == null || calls.Count == 0 ? Array.Empty<Delegate>() : calls.ToArray();
     }
@@ -24,7 +22,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() { foreach (var d in Snapshot()) ((UnityAction)d)(); }
     }
 
@@ -32,7 +29,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         Dictionary<string, object> m_Params = new Dictionary<string, object>();
         [NonSerialized] object m_ParamsOwner; // a copy made by Instantiate gets its own parameter table on first use
-        public float speed = 1f;
         internal int playedStateHash;
         internal int playCount;
 
@@ -23,9 +22,6 @@ namespace UnityEngine
 
         // A trigger stays set until ResetTrigger: there is no controller transition to consume it.
         public void SetTrigger(string name) => Params[name] = true;
-        public void ResetTrigger(string name) => Params[name] = false;
-        public void SetBool(string name, bool v) => Params[name] = v;
-        public bool GetBool(string name) => Params.TryGetValue(name, out var v) && v is bool b && b;
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { playedStateHash = stateNameHash; playCount++; }
     }

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, Android = 11 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
@@ -22,7 +22,6 @@ namespace UnityEngine
         // The game is built for Android; its Android-only branches just log through the AndroidJava stand-ins.
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string identifier => "com.hzsf.hcrjjsxd.game.vivo";
-        public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
 
         // Host side: what internetReachability answers (default: Wi-Fi).
@@ -43,11 +42,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log($"Application.OpenURL: {url}");
 
-        public static void Quit()
-        {
-            Debug.Log("Application.Quit");
-            Host.Quit();
-        }
 
         internal static void Reset()
         {
@@ -64,7 +58,6 @@ namespace UnityEngine
         public static Rect safeArea => s_SafeArea ?? new Rect(0, 0, width, height);
 
         // Host side.
-        public static void SetSize(int w, int h) { width = w; height = h; }
         public static void SetSafeArea(Rect area) => s_SafeArea = area;
         internal static void Reset() { width = 1080; height = 1920; s_SafeArea = null; }
     }

@@ -3,14 +3,13 @@ using System;
 
 namespace UnityEngine
 {
-    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, IT = 10, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
+    public enum AudioType { UNKNOWN = 0, WAV = 20 }
 
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
         public int frequency { get; private set; }
         public int channels { get; private set; }
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         // Reads the RIFF/WAVE header ("fmt " and "data" chunks); anything else gives an empty clip.
         internal static AudioClip FromWav(byte[] data, string name)
@@ -38,7 +37,6 @@ namespace UnityEngine
         public bool loop;
         public bool playOnAwake = true;
 
-        public bool isPlaying => m_Playing && clip != null && (loop || Time.s_UnscaledTime - m_StartedAt < clip.length);
         public void Play() { m_Playing = clip != null; m_StartedAt = Time.s_UnscaledTime; }
         public void Stop() { m_Playing = false; }
 

@@ -38,7 +38,6 @@ namespace UnityEngine
         public int pixelWidth => Math.Max(1, (int)Math.Round(pixelRect.width));
         public int pixelHeight => Math.Max(1, (int)Math.Round(pixelRect.height));
         public float aspect { get => m_Aspect > 0f ? m_Aspect : (float)pixelWidth / pixelHeight; set => m_Aspect = value; }
-        public void ResetAspect() { m_Aspect = -1f; }
 
         // View space as in Unity/OpenGL: camera looks down -z (its transform looks down +z).
         public Matrix4x4 worldToCameraMatrix
@@ -51,7 +50,6 @@ namespace UnityEngine
                 return m;
             }
         }
-        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
         public Matrix4x4 projectionMatrix =>
             orthographic
                 ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
@@ -65,33 +63,5 @@ namespace UnityEngine
             float w = c.w == 0f ? 1e-7f : c.w;
             return new Vector3((c.x / w + 1f) * 0.5f, (c.y / w + 1f) * 0.5f, -v.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            Rect r = pixelRect;
-            return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
-        }
-        public Vector3 ViewportToWorldPoint(Vector3 v)
-        {
-            float nx = v.x * 2f - 1f, ny = v.y * 2f - 1f, x, y;
-            if (orthographic) { x = nx * orthographicSize * aspect; y = ny * orthographicSize; }
-            else
-            {
-                float t = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
-                x = nx * v.z * t * aspect; y = ny * v.z * t;
-            }
-            return transform.position + transform.rotation * new Vector3(x, y, v.z);
-        }
-        public Vector3 ScreenToViewportPoint(Vector3 s)
-        {
-            Rect r = pixelRect;
-            return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z);
-        }
-        public Vector3 ViewportToScreenPoint(Vector3 v)
-        {
-            Rect r = pixelRect;
-            return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
     }
 }

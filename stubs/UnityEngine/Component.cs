@@ -10,17 +10,14 @@ namespace UnityEngine
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.m_Transform;
-        public string tag { get => m_GameObject?.tag; set { if (m_GameObject != null) m_GameObject.tag = value; } }
         public bool CompareTag(string tag) => m_GameObject != null && m_GameObject.CompareTag(tag);
 
         public T GetComponent<T>() => m_GameObject == null ? default : m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject?.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject == null ? new T[0] : m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject == null ? default : m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject == null ? new T[0] : m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject == null ? default : m_GameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine (coroutines): Coroutine and its runner, YieldInstruction, WaitForSeconds(Realtime), WaitUntil, WaitWhile, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction.
+// Stand-in for Unity's UnityEngine (coroutines): Coroutine and its runner, YieldInstruction, WaitForSeconds(Realtime), WaitUntil, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,13 +48,6 @@ namespace UnityEngine
         readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -20,9 +20,7 @@ namespace UnityEngine
         public static void Log(object message) => Write(LogType.Log, Text(message));
         public static void Log(object message, Object context) => Write(LogType.Log, Text(message));
         public static void LogWarning(object message) => Write(LogType.Warning, Text(message));
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, Text(message));
         public static void LogError(object message) => Write(LogType.Error, Text(message));
-        public static void LogError(object message, Object context) => Write(LogType.Error, Text(message));
 
         // One line: the exception and where it was thrown.
         public static void LogException(Exception exception) => LogException(exception, null);

@@ -147,17 +147,6 @@ namespace UnityEngine
             return false;
         }
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                GameObject go = t.m_GameObject;
-                if (!includeInactive && !go.ActiveInTree()) continue;
-                foreach (var c in go.m_Components) if (c is T x) return x;
-            }
-            return default;
-        }
 
         // Invokes methodName (public or private, with one parameter taking arg, or none) on each enabled MonoBehaviour here.
         internal void SendToScripts(string methodName, object arg)

@@ -7,11 +7,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Mouse0 = 323, Mouse1, Mouse2
+        None = 0, Escape = 27,
+        Mouse0 = 323
     }
 
     public struct Touch
@@ -75,7 +72,6 @@ namespace UnityEngine
         public static Vector3 mousePosition => new Vector3(s_Pos.x, s_Pos.y, 0f);
         public static bool GetMouseButton(int button) => button == 0 && s_Down;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down && !s_WasDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !s_Down && s_WasDown;
 
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key) || (key == KeyCode.Mouse0 && GetMouseButtonDown(0));
     }

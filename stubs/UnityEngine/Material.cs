@@ -32,7 +32,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        static readonly int MainTexId = Shader.PropertyToID("_MainTex");
         static readonly int ColorId = Shader.PropertyToID("_Color");
 
         Shader m_Shader;
@@ -50,30 +49,14 @@ namespace UnityEngine
             enableInstancing = source.enableInstancing;
         }
 
-        public Shader shader { get => m_Shader; set => m_Shader = value; }
         public Color color { get => GetColor(ColorId); set => SetColor(ColorId, value); }
-        public Texture mainTexture { get => GetTexture(MainTexId); set => SetTexture(MainTexId, value); }
 
-        public bool HasProperty(string n) => m_Props.ContainsKey(Shader.PropertyToID(n));
-        public bool HasProperty(int id) => m_Props.ContainsKey(id);
         T Get<T>(int id, T dflt) => m_Props.TryGetValue(id, out var v) && v is T t ? t : dflt;
 
-        public void SetColor(string n, Color c) => SetColor(Shader.PropertyToID(n), c);
         public void SetColor(int id, Color c) => m_Props[id] = c;
-        public Color GetColor(string n) => GetColor(Shader.PropertyToID(n));
         public Color GetColor(int id) => Get(id, id == ColorId ? Color.white : new Color(0, 0, 0, 0));
         public void SetFloat(string n, float f) => SetFloat(Shader.PropertyToID(n), f);
         public void SetFloat(int id, float f) => m_Props[id] = f;
-        public float GetFloat(string n) => GetFloat(Shader.PropertyToID(n));
-        public float GetFloat(int id) => m_Props.TryGetValue(id, out var v) ? (v is float f ? f : v is int i ? i : 0f) : 0f;
-        public void SetInt(string n, int v) => SetFloat(Shader.PropertyToID(n), v);
-        public void SetInt(int id, int v) => SetFloat(id, v);
-        public int GetInt(string n) => (int)GetFloat(n);
-        public int GetInt(int id) => (int)GetFloat(id);
-        public void SetVector(string n, Vector4 v) => SetVector(Shader.PropertyToID(n), v);
-        public void SetVector(int id, Vector4 v) => m_Props[id] = v;
-        public Vector4 GetVector(string n) => GetVector(Shader.PropertyToID(n));
-        public Vector4 GetVector(int id) => m_Props.TryGetValue(id, out var v) ? (v is Vector4 x ? x : v is Color c ? (Vector4)c : Vector4.zero) : Vector4.zero;
         public void SetTexture(string n, Texture t) => SetTexture(Shader.PropertyToID(n), t);
         public void SetTexture(int id, Texture t) => m_Props[id] = t;
         public Texture GetTexture(string n) => GetTexture(Shader.PropertyToID(n));
@@ -90,19 +73,8 @@ namespace UnityEngine
     {
         Color32[] m_Pixels;
         int m_Width, m_Height;
-        public Texture2D(int width, int height)
-        {
-            m_Width = width; m_Height = height; name = "";
-            m_Pixels = new Color32[width * height];
-            for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = new Color32(205, 205, 205, 255);
-        }
         public override int width { get => m_Width; set => throw new InvalidOperationException("Texture2D width is read-only"); }
         public override int height { get => m_Height; set => throw new InvalidOperationException("Texture2D height is read-only"); }
-        public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = c; }
-        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
-        public void SetPixels32(Color32[] p) { if (p.Length != m_Pixels.Length) throw new ArgumentException("pixel count"); m_Pixels = (Color32[])p.Clone(); }
-        public void Apply() { }
 
         // PNG file bytes (RGBA8, rows stored top-down, so Unity's bottom row comes last).
         internal byte[] EncodePNG()

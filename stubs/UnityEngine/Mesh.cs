@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine (meshes): Mesh (vertices, triangles per submesh, normals, uv, bounds, CombineMeshes) and CombineInstance.
+// Stand-in for Unity's UnityEngine (meshes): Mesh (vertices, triangles per submesh, bounds, CombineMeshes) and CombineInstance.
 using System;
 using System.Collections.Generic;
 
@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public Mesh() { name = ""; }
 
-        public int vertexCount => m_Vertices.Length;
         public Vector3[] vertices
         {
             get => (Vector3[])m_Vertices.Clone();
@@ -33,22 +32,6 @@ namespace UnityEngine
                 if (m_UV.Length != 0 && m_UV.Length != m_Vertices.Length) m_UV = new Vector2[0];
                 RecalculateBounds();
             }
-        }
-        public Vector3[] normals
-        {
-            get => (Vector3[])m_Normals.Clone();
-            set { if (!SameCount(value, "normals")) return; m_Normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-        }
-        public Vector2[] uv
-        {
-            get => (Vector2[])m_UV.Clone();
-            set { if (!SameCount(value, "uv")) return; m_UV = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-        bool SameCount(Array a, string what)
-        {
-            if (a == null || a.Length == 0 || a.Length == m_Vertices.Length) return true;
-            Debug.LogError($"Mesh.{what} is too small/large. The supplied {what} array needs to be the same size as the Mesh.vertices array.");
-            return false;
         }
 
         public int subMeshCount
@@ -71,7 +54,6 @@ namespace UnityEngine
             }
             set { m_SubMeshes = new int[1][]; m_SubMeshes[0] = new int[0]; SetTriangles(value, 0); }
         }
-        public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].Clone();
         public void SetTriangles(int[] tris, int submesh) => SetTriangles(tris, submesh, true);
         public void SetTriangles(int[] tris, int submesh, bool calculateBounds)
         {
@@ -119,7 +101,6 @@ namespace UnityEngine
         }
 
         public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true);
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) => CombineMeshes(combine, mergeSubMeshes, true);
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices, bool hasLightmapData = false)
         {
             var verts = new List<Vector3>(); var norms = new List<Vector3>(); var uvs = new List<Vector2>();

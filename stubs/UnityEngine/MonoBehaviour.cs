@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine);
 
-        public void StopCoroutine(IEnumerator routine) { if (routine != null) Coroutine.StopWhere(c => c.m_Owner == this && c.m_Routine == routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.Stop(); }
         public void StopAllCoroutines() => Coroutine.StopWhere(c => c.m_Owner == this);
     }

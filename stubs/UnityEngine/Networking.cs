@@ -9,7 +9,6 @@ namespace UnityEngine
         public string url { get; }
         public byte[] bytes { get; }
         public string error { get; }
-        public bool isDone => true;
         public override bool keepWaiting => false;
 
         public WWW(string url)

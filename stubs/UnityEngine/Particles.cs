@@ -3,8 +3,8 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
-    public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
+    public enum ParticleSystemCurveMode { Constant = 0, TwoConstants = 3 }
+    public enum ParticleSystemGradientMode { Color = 0 }
 
     public class ParticleSystem : Component
     {
@@ -12,9 +12,6 @@ namespace UnityEngine
         MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
         MinMaxCurve m_StartSize = new MinMaxCurve(1f);
         MinMaxCurve m_StartSpeed = new MinMaxCurve(5f);
-        MinMaxCurve m_StartLifetime = new MinMaxCurve(5f);
-        float m_Duration = 5f;
-        bool m_Loop = true;
         float m_ShapeRadius = 1f;
         bool m_Playing;
         float m_PlayTime;
@@ -22,20 +19,11 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public ShapeModule shape => new ShapeModule(this);
 
-        // Playing until stopped, or for a non-looping system until its duration plus the longest particle life has passed.
-        public bool isPlaying => m_Playing && (m_Loop || Time.time - m_PlayTime < m_Duration + m_StartLifetime.MaxValue);
-
         public void Play() => Play(true);
         public void Play(bool withChildren)
         {
             m_Playing = true; m_PlayTime = Time.time;
             if (withChildren) foreach (var ps in GetComponentsInChildren<ParticleSystem>()) if (ps != this) { ps.m_Playing = true; ps.m_PlayTime = Time.time; }
-        }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren)
-        {
-            m_Playing = false;
-            if (withChildren) foreach (var ps in GetComponentsInChildren<ParticleSystem>()) ps.m_Playing = false;
         }
 
         public struct MainModule
@@ -45,9 +33,6 @@ namespace UnityEngine
             public MinMaxGradient startColor { get => m_PS.m_StartColor; set => m_PS.m_StartColor = value; }
             public MinMaxCurve startSize { get => m_PS.m_StartSize; set => m_PS.m_StartSize = value; }
             public MinMaxCurve startSpeed { get => m_PS.m_StartSpeed; set => m_PS.m_StartSpeed = value; }
-            public MinMaxCurve startLifetime { get => m_PS.m_StartLifetime; set => m_PS.m_StartLifetime = value; }
-            public float duration { get => m_PS.m_Duration; set => m_PS.m_Duration = value; }
-            public bool loop { get => m_PS.m_Loop; set => m_PS.m_Loop = value; }
         }
 
         public struct ShapeModule
@@ -64,8 +49,6 @@ namespace UnityEngine
             public float constant, constantMin, constantMax;
             public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; this.constant = constant; constantMin = constant; constantMax = constant; }
             public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constant = max; constantMin = min; constantMax = max; }
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
-            internal float MaxValue => mode == ParticleSystemCurveMode.TwoConstants ? Math.Max(constantMin, constantMax) : constant;
         }
 
         [Serializable]
@@ -74,7 +57,6 @@ namespace UnityEngine
             public ParticleSystemGradientMode mode;
             public Color color, colorMin, colorMax;
             public MinMaxGradient(Color color) { mode = ParticleSystemGradientMode.Color; this.color = color; colorMin = color; colorMax = color; }
-            public MinMaxGradient(Color min, Color max) { mode = ParticleSystemGradientMode.TwoColors; color = max; colorMin = min; colorMax = max; }
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
     }

@@ -8,31 +8,20 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeRotationY = 32,
+        FreezeRotation = 112, FreezeAll = 126
     }
 
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+    public enum QueryTriggerInteraction { UseGlobal = 0, Collide = 2 }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
-        bool m_HasMovePosition, m_HasMoveRotation;
-        Vector3 m_MovePosition;
-        Quaternion m_MoveRotation;
-
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        // Applied at the next physics step, as in Unity.
-        public void MovePosition(Vector3 p) { m_MovePosition = p; m_HasMovePosition = true; }
-        public void MoveRotation(Quaternion q) { m_MoveRotation = q; m_HasMoveRotation = true; }
 
         internal void Step(float dt)
         {
-            if (m_HasMovePosition) { transform.position = m_MovePosition; m_HasMovePosition = false; }
-            if (m_HasMoveRotation) { transform.rotation = m_MoveRotation; m_HasMoveRotation = false; }
             if (isKinematic) return;
             Vector3 v = velocity;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
@@ -136,7 +125,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         Mesh m_Mesh;
-        public bool convex;
         // Assigning a mesh rebuilds the shape, as in Unity: contacts with the old shape end and start again.
         public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; shapeVersion++; } }
         internal override WorldShape Shape()
@@ -162,10 +150,8 @@ namespace UnityEngine
         readonly Rigidbody m_Body;
         internal Collision(Collider other, Rigidbody otherBody) { m_Collider = other; m_Body = otherBody; }
         public Collider collider => m_Collider;
-        public Rigidbody rigidbody => m_Body;
         // The object hit: its rigidbody's object when it has one, else the collider's.
         public GameObject gameObject => m_Body != null ? m_Body.gameObject : m_Collider.gameObject;
-        public Transform transform => m_Body != null ? m_Body.transform : m_Collider.transform;
     }
 
     public struct RaycastHit
@@ -174,7 +160,6 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public float distance;
-        public Collider collider => m_Collider;
         public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
         public Transform transform
         {
@@ -196,20 +181,12 @@ namespace UnityEngine
             s_Names[8] = "BodyPart"; s_Names[9] = "Target"; s_Names[10] = "HeadTrigger"; s_Names[11] = "Snake"; s_Names[12] = "ChooseSkin"; s_Names[13] = "Edge";
         }
         int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
         public static implicit operator int(LayerMask m) => m.m_Mask;
         public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
         public static int NameToLayer(string name)
         {
             for (int i = 0; i < 32; i++) if (s_Names[i] != null && s_Names[i] == name) return i;
             return -1;
-        }
-        public static int GetMask(params string[] names)
-        {
-            int m = 0;
-            foreach (var n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
         }
     }
 

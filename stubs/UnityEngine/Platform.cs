@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine (platform bridges): AndroidJavaObject/AndroidJavaClass log what was asked and answer defaults (bridged objects come back as further stand-ins), Handheld.Vibrate logs.
+// Stand-in for Unity's UnityEngine (platform bridges): AndroidJavaObject/AndroidJavaClass log what was asked and answer defaults (bridged objects come back as further stand-ins).
 using System;
 using System.Linq;
 
@@ -59,8 +59,4 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className, false) { }
     }
 
-    public static class Handheld
-    {
-        public static void Vibrate() => Debug.Log("Handheld.Vibrate");
-    }
 }

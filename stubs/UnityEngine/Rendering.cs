@@ -21,26 +21,11 @@ namespace UnityEngine
                 m_Materials = a;
             }
         }
-        public Material[] sharedMaterials
-        {
-            get => (Material[])m_Materials.Clone();
-            set => m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
-        }
         // As in Unity: the first read gives this renderer its own copy of the shared material and keeps using it.
         public Material material
         {
             get => m_Materials.Length > 0 ? Instanced(0) : null;
             set => sharedMaterial = value;
-        }
-        public Material[] materials
-        {
-            get
-            {
-                var r = new Material[m_Materials.Length];
-                for (int i = 0; i < r.Length; i++) r[i] = Instanced(i);
-                return r;
-            }
-            set => sharedMaterials = value;
         }
         Material Instanced(int i)
         {
@@ -92,8 +77,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class MeshFilter : Component

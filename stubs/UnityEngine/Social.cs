@@ -20,8 +20,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
     {
-        string userName { get; }
-        string id { get; }
     }
 
     public interface ILocalUser : IUserProfile
@@ -43,8 +41,6 @@ namespace UnityEngine.SocialPlatforms
     {
         sealed class LocalUser : ILocalUser
         {
-            public string userName => "Player";
-            public string id => "0";
             public bool authenticated { get; private set; }
             public void Authenticate(Action<bool> callback)
             {
@@ -65,5 +61,4 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
-    public class GameCenterPlatform : Local { }
 }

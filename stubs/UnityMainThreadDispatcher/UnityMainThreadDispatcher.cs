@@ -17,7 +17,6 @@ public class UnityMainThreadDispatcher : MonoBehaviour
         return _instance;
     }
 
-    public void Enqueue(IEnumerator action) { lock (_executionQueue) _executionQueue.Enqueue(() => StartCoroutine(action)); }
     public void Enqueue(Action action) { lock (_executionQueue) _executionQueue.Enqueue(action); }
 
     public void Update()

@@ -30,7 +30,6 @@ namespace DalraVo.TransportLayer
         public NotificationManagerConfig notificationManagerConfig;
         public AppTrackingManagerConfig appTrackingManagerConfig;
         public RatingSystemConfig ratingSystemConfig;
-        public bool socialPlatformLogEnabled;
 
         private void Awake()
         {
@@ -50,7 +49,7 @@ namespace DalraVo.TransportLayer
             AnalyticManager.EnableAnalytics();
 
             SocialPlatformManager = new Production.SocialPlatformManager();
-            SocialPlatformManager.Initialize(socialPlatformLogEnabled);
+            SocialPlatformManager.Initialize();
 
             RatingSystem = new Production.RatingSystem(ratingSystemConfig);
 
@@ -70,17 +69,16 @@ namespace DalraVo.TransportLayer
         public void InitializeNotificationManager()
         {
             if (NotificationManager == null)
+            {
                 NotificationManager = new Production.NotificationManager();
-            if (!NotificationManager.IsInitialized())
                 NotificationManager.Initialize(notificationManagerConfig);
+            }
         }
 
         private void OnApplicationPause(bool paused)
         {
-            if (AnalyticManager != null)
-                AnalyticManager.OnApplicationPause(paused);
-            if (SocialPlatformManager != null)
-                SocialPlatformManager.OnApplicationPause(paused);
+            AnalyticManager.OnApplicationPause(paused);
+            SocialPlatformManager.OnApplicationPause(paused);
         }
     }
 }

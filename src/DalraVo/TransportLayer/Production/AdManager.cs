@@ -3,13 +3,12 @@
  * UnityAdsManagerConfig go to UnityAdsManager, every other ID to the MoPub SDK. Show outcomes of
  * both networks come back as OnInterstitialShowEvent (unit, result) and OnRewardedVideoShowEvent
  * (unit, from label, result): a rewarded video that paid its reward reports REWARD, one closed
- * early CLOSE, one that failed to play ERROR. A failed load is requested again after the next of
- * the request wait intervals (seconds, the last one repeating), waited on the container. The
- * SDK callbacks outlive a scene, so an AdManager whose container is gone unhooks itself.
+ * early CLOSE, one that failed to play ERROR. The SDK callbacks outlive a scene, so an AdManager
+ * whose container is gone unhooks itself.
  */
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace DalraVo.TransportLayer.Production
@@ -30,10 +29,6 @@ namespace DalraVo.TransportLayer.Production
         bool isBannerEnabled = true;
         bool isReleased;
 
-        int[] interstitialWaitIntervals = { 5, 10, 30, 60 };
-        int[] rewardedWaitIntervals = { 5, 10, 30, 60 };
-        readonly Dictionary<string, int> failedRequestCounts = new Dictionary<string, int>();
-
         readonly HashSet<string> showingInterstitials = new HashSet<string>();
         readonly Dictionary<string, string> rewardedShowFrom = new Dictionary<string, string>();
         readonly HashSet<string> rewardPaidUnits = new HashSet<string>();
@@ -49,23 +44,14 @@ namespace DalraVo.TransportLayer.Production
             string[] interstitialUnits = Ids(moPubConfig.InterstitialAdUnits);
             string[] rewardedUnits = Ids(moPubConfig.RewardedAdUnits);
             string[] bannerUnits = Ids(moPubConfig.BannerAdUnits);
-            string anyAdUnitId = interstitialUnits.Length > 0 ? interstitialUnits[0] : rewardedUnits.Length > 0 ? rewardedUnits[0] : bannerUnits.Length > 0 ? bannerUnits[0] : null;
-            if (anyAdUnitId == null)
-            {
-                Debug.LogWarning("AdManager: no MoPub ad units configured");
-                return;
-            }
 
-            MoPub.InitializeSdk(anyAdUnitId);
+            MoPub.InitializeSdk(interstitialUnits[0]);
             MoPub.LoadInterstitialPluginsForAdUnits(interstitialUnits);
             MoPub.LoadRewardedVideoPluginsForAdUnits(rewardedUnits);
             MoPub.LoadBannerPluginsForAdUnits(bannerUnits);
-            MoPubManager.OnInterstitialLoadedEvent += OnInterstitialLoaded;
             MoPubManager.OnInterstitialFailedEvent += OnInterstitialFailed;
             MoPubManager.OnInterstitialDismissedEvent += OnInterstitialDismissed;
             MoPubManager.OnAdLoadedEvent += OnBannerLoaded;
-            MoPubManager.OnRewardedVideoLoadedEvent += OnRewardedVideoLoaded;
-            MoPubManager.OnRewardedVideoFailedEvent += OnRewardedVideoFailed;
             MoPubManager.OnRewardedVideoFailedToPlayEvent += OnRewardedVideoFailedToPlay;
             MoPubManager.OnRewardedVideoReceivedRewardEvent += OnRewardedVideoReceivedReward;
             MoPubManager.OnRewardedVideoClosedEvent += OnRewardedVideoClosed;
@@ -73,8 +59,7 @@ namespace DalraVo.TransportLayer.Production
 
         public void InitializeUnityAds(MonoBehaviour container, UnityAdsManagerConfig unityAdsManagerConfig)
         {
-            if (this.container == null)
-                this.container = container;
+            this.container = container;
             unityAdsConfig = unityAdsManagerConfig;
 
             if (unityAdsManager == null)
@@ -93,7 +78,7 @@ namespace DalraVo.TransportLayer.Production
 
         public bool IsUnityAdsSdkInitialized()
         {
-            return unityAdsManager != null && unityAdsManager.IsInitialized();
+            return unityAdsManager.IsInitialized();
         }
 
         public void ReportApplicationOpen(string iTunesAppId = null)
@@ -103,8 +88,7 @@ namespace DalraVo.TransportLayer.Production
 
         public void SetUnityAdsStatus(bool enabled)
         {
-            if (unityAdsManager != null)
-                unityAdsManager.SetStatus(enabled);
+            unityAdsManager.SetStatus(enabled);
         }
 
         public void SetMopubStatus(bool enabled)
@@ -114,8 +98,6 @@ namespace DalraVo.TransportLayer.Production
 
         public void Restart()
         {
-            if (moPubConfig == null)
-                return;
             foreach (string unitId in Ids(moPubConfig.InterstitialAdUnits))
                 RequestInterstitialAd(unitId);
             foreach (string unitId in Ids(moPubConfig.RewardedAdUnits))
@@ -124,22 +106,20 @@ namespace DalraVo.TransportLayer.Production
         #endregion
 
         #region Interstitial
+        // Loads are requested again by the game itself, so there are no request waits to set.
         public void SetInterstitialParameters(int[] requestWaitIntervals)
         {
-            interstitialWaitIntervals = requestWaitIntervals;
         }
 
         public void RequestInterstitialAd(string adUnitId)
         {
-            if (IsUnityPlacement(adUnitId) || !isMoPubEnabled || !isInterstitialEnabled || MoPub.IsInterstitialReady(adUnitId))
+            if (IsUnityPlacement(adUnitId))
                 return;
             MoPub.RequestInterstitialAd(adUnitId);
         }
 
         public void ShowInterstitialAd(string adUnitId)
         {
-            if (!isInterstitialEnabled)
-                return;
             if (IsUnityPlacement(adUnitId))
             {
                 unityAdsManager.ShowInterstitial();
@@ -174,20 +154,10 @@ namespace DalraVo.TransportLayer.Production
             return isInterstitialEnabled;
         }
 
-        void OnInterstitialLoaded(string adUnitId)
-        {
-            if (Alive())
-                failedRequestCounts.Remove(adUnitId);
-        }
-
         void OnInterstitialFailed(string adUnitId, string error)
         {
-            if (!Alive())
-                return;
-            if (showingInterstitials.Remove(adUnitId))
+            if (Alive() && showingInterstitials.Remove(adUnitId))
                 FireInterstitialShowEvent(adUnitId, AdResult.ERROR);
-            else
-                RetryLater(adUnitId, interstitialWaitIntervals, () => RequestInterstitialAd(adUnitId));
         }
 
         void OnInterstitialDismissed(string adUnitId)
@@ -276,12 +246,11 @@ namespace DalraVo.TransportLayer.Production
         #region Rewarded
         public void SetRewardedVideoParameters(int[] requestWaitIntervals)
         {
-            rewardedWaitIntervals = requestWaitIntervals;
         }
 
         public void RequestRewardedVideo(string adUnitId)
         {
-            if (IsUnityPlacement(adUnitId) || !isMoPubEnabled || MoPub.HasRewardedVideo(adUnitId))
+            if (IsUnityPlacement(adUnitId))
                 return;
             MoPub.RequestRewardedVideo(adUnitId);
         }
@@ -316,18 +285,6 @@ namespace DalraVo.TransportLayer.Production
             MoPub.SelectReward(adUnitId, selectedReward);
         }
 
-        void OnRewardedVideoLoaded(string adUnitId)
-        {
-            if (Alive())
-                failedRequestCounts.Remove(adUnitId);
-        }
-
-        void OnRewardedVideoFailed(string adUnitId, string error)
-        {
-            if (Alive())
-                RetryLater(adUnitId, rewardedWaitIntervals, () => RequestRewardedVideo(adUnitId));
-        }
-
         void OnRewardedVideoFailedToPlay(string adUnitId, string error)
         {
             if (Alive())
@@ -348,9 +305,7 @@ namespace DalraVo.TransportLayer.Production
 
         void FireRewardedShowEvent(string adUnitId, AdResult result)
         {
-            string from;
-            if (!rewardedShowFrom.TryGetValue(adUnitId, out from))
-                return;
+            string from = rewardedShowFrom[adUnitId];
             rewardedShowFrom.Remove(adUnitId);
             SendAnalyticEvent($"{AdAnalyticEvents.AD_REW_SHOW}_{result}");
             OnRewardedVideoShowEvent?.Invoke(adUnitId, from, result);
@@ -360,34 +315,12 @@ namespace DalraVo.TransportLayer.Production
         #region Helpers
         bool IsUnityPlacement(string adUnitId)
         {
-            return unityAdsManager != null && unityAdsConfig != null && !string.IsNullOrEmpty(adUnitId)
-                && (adUnitId == unityAdsConfig.interstitialPlacement || adUnitId == unityAdsConfig.rewardedPlacement);
+            return adUnitId == unityAdsConfig.interstitialPlacement || adUnitId == unityAdsConfig.rewardedPlacement;
         }
 
         static string[] Ids(MoPubAdManagerConfig.AdInfo[] adInfos)
         {
-            List<string> ids = new List<string>();
-            if (adInfos != null)
-                foreach (MoPubAdManagerConfig.AdInfo info in adInfos)
-                    if (info != null && !string.IsNullOrEmpty(info.id))
-                        ids.Add(info.id);
-            return ids.ToArray();
-        }
-
-        void RetryLater(string adUnitId, int[] waitIntervals, Action request)
-        {
-            int failures;
-            failedRequestCounts.TryGetValue(adUnitId, out failures);
-            failedRequestCounts[adUnitId] = failures + 1;
-            if (waitIntervals == null || waitIntervals.Length == 0)
-                return;
-            container.StartCoroutine(WaitAndRun(waitIntervals[Mathf.Min(failures, waitIntervals.Length - 1)], request));
-        }
-
-        IEnumerator WaitAndRun(float seconds, Action action)
-        {
-            yield return new WaitForSecondsRealtime(seconds);
-            action();
+            return adInfos.Select(info => info.id).ToArray();
         }
 
         void OnUnityInterstitialShow(string placementId, AdResult result)
@@ -411,28 +344,21 @@ namespace DalraVo.TransportLayer.Production
             if (!isReleased)
             {
                 isReleased = true;
-                MoPubManager.OnInterstitialLoadedEvent -= OnInterstitialLoaded;
                 MoPubManager.OnInterstitialFailedEvent -= OnInterstitialFailed;
                 MoPubManager.OnInterstitialDismissedEvent -= OnInterstitialDismissed;
                 MoPubManager.OnAdLoadedEvent -= OnBannerLoaded;
-                MoPubManager.OnRewardedVideoLoadedEvent -= OnRewardedVideoLoaded;
-                MoPubManager.OnRewardedVideoFailedEvent -= OnRewardedVideoFailed;
                 MoPubManager.OnRewardedVideoFailedToPlayEvent -= OnRewardedVideoFailedToPlay;
                 MoPubManager.OnRewardedVideoReceivedRewardEvent -= OnRewardedVideoReceivedReward;
                 MoPubManager.OnRewardedVideoClosedEvent -= OnRewardedVideoClosed;
-                if (unityAdsManager != null)
-                {
-                    unityAdsManager.OnInterstitialShowEvent -= OnUnityInterstitialShow;
-                    unityAdsManager.OnRewardedShowEvent -= OnUnityRewardedShow;
-                }
+                unityAdsManager.OnInterstitialShowEvent -= OnUnityInterstitialShow;
+                unityAdsManager.OnRewardedShowEvent -= OnUnityRewardedShow;
             }
             return false;
         }
 
         void SendAnalyticEvent(string eventName)
         {
-            if (TransportLayer.AnalyticManager != null)
-                TransportLayer.AnalyticManager.SendEvent($"{eventName}_MoPub", AnalyticPlatform.GameAnalytics, AnalyticPlatform.Firebase, AnalyticPlatform.Facebook);
+            TransportLayer.AnalyticManager.SendEvent($"{eventName}_MoPub", AnalyticPlatform.GameAnalytics, AnalyticPlatform.Firebase, AnalyticPlatform.Facebook);
         }
         #endregion
     }
