@@ -16,17 +16,17 @@ public static class AnalyticUtility
     {
         public const string UI_Button_SelectMode_Exit = "ui_button_select_mode_exit";
         public const string UI_Button_SelectMode_Elimination = "ui_button_select_mode_elimination";
-        public const string UI_Button_SelectMode_EliminationStartBigger = "ui_button_select_mode_elimination_start_bigger";
+        public const string UI_Button_SelectMode_EliminationStartBigger = "ui_button_select_mode_elimination_bigger";
         public const string UI_Button_SelectMode_SoloRun = "ui_button_select_mode_solo_run";
-        public const string UI_Button_SelectMode_SoloRunStartBigger = "ui_button_select_mode_solo_run_start_bigger";
+        public const string UI_Button_SelectMode_SoloRunStartBigger = "ui_button_select_mode_solo_run_bigger";
         public const string UI_Button_SelectMode_Classic = "ui_button_select_mode_classic";
-        public const string UI_Button_SelectMode_ClassicStartBigger = "ui_button_select_mode_classic_start_bigger";
+        public const string UI_Button_SelectMode_ClassicStartBigger = "ui_button_select_mode_classic_bigger";
         public const string UI_Button_SoloExtraTime_Watch = "ui_button_solo_extra_time_watch";
         public const string UI_Button_SoloExtraTime_Close = "ui_button_solo_extra_time_close";
         public const string UI_Button_SoloExtraTime_Expired = "ui_button_solo_extra_time_expired";
         public const string UI_Button_LevelCompleted_SkipLevel = "ui_button_level_completed_skip_level";
-        public const string UI_Button_LevelCompleted_SkipLevelExit = "ui_button_level_completed_skip_level_exit";
-        public const string UI_Button_LevelCompleted_SkipLevelExpired = "ui_button_level_completed_skip_level_expired";
+        public const string UI_Button_LevelCompleted_SkipLevelExit = "ui_button_level_completed_skip_exit";
+        public const string UI_Button_LevelCompleted_SkipLevelExpired = "ui_button_level_completed_skip_expired";
     }
 
     public static void SendEvent(string eventName, params AnalyticPlatform[] platforms)

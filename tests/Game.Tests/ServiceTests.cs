@@ -220,6 +220,14 @@ public class ServiceTests : Play
 
     // ---- rules ----
 
+    [Fact]
+    public void EventNamesSentByKeyAreDistinctAndFitFirebasesFortyCharacters()
+    {
+        string[] names = typeof(AnalyticUtility.AnalyticsKeys).GetFields().Select(f => (string)f.GetValue(null)).ToArray();
+        Assert.All(names, name => Assert.InRange(name.Length, 1, 40));
+        Assert.Equal(names.Length, names.Distinct().Count());
+    }
+
     [Theory]
     [InlineData("revive", AdResult.REWARD)]
     [InlineData("revive", AdResult.CLOSE)]
