@@ -49,6 +49,7 @@ public static class Scene
         config.levels = new GameManager.Level[5];
         for (int i = 0; i < config.levels.Length; i++)
             config.levels[i] = BuildLevel(world.transform, "Level" + (i + 1), new Vector3(400f * i, 0f, 0f), 8, 1f + 0.5f * i);
+        AddObjectField(config.levels[4]);
         config.freeModeLevels = new[] { BuildLevel(world.transform, "SoloLevel1", new Vector3(2400f, 0f, 0f), 10, 1f) };
         config.tutorialLevel = LevelData("Tutorial", 1f);
         config.tutorialLevel.firstSpeed = 8f;
@@ -233,6 +234,22 @@ public static class Scene
         Child(level.cameraMenuPositionParent, "CameraMenuPosition1").transform.localPosition = new Vector3(0, 0, -4);
         Child(level.cameraMenuPositionParent, "CameraMenuPosition2").transform.localPosition = new Vector3(6, 0, 6);
         return level;
+    }
+
+    // The Classic map (Level5) also holds a field of objects 3 units apart, clear of its ring: enough
+    // for five snakes' loops through a 30 s round.
+    static void AddObjectField(GameManager.Level level)
+    {
+        int ring = level.levelParent.transform.childCount, n = ring;
+        for (int x = 0; x < 12; x++)
+            for (int z = 0; z < 12; z++)
+            {
+                Vector3 spot = new Vector3(3f * x - 16.5f, 0f, 3f * z - 16.5f);
+                if (Enumerable.Range(0, ring).Any(i => Vector3.Distance(TargetSpot(i), spot) < 2f))
+                    continue;
+                BuildTarget(level.levelParent.transform, "Target" + (n + 1), spot, 10f + 5f * (n % 3), false);
+                n++;
+            }
     }
 
     static Target BuildTarget(Transform parent, string name, Vector3 position, float eatScore, bool tutorial)

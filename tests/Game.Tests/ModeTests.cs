@@ -111,12 +111,39 @@ public class ModeTests : Play
         Assert.Equal(2, Save.playCountForSoloMode);
     }
 
-    [Fact]
-    public void ClassicFirstPlaceCountsAClassicWinAndEarnsTheBadgeOffer()
+    // Steers as a player does through the round: a loop as wide as the snake's body allows around the
+    // nearby spot with the most objects left, then the next.
+    void SteerLoopsAroundObjects()
     {
-        Begin("Classic");
+        Vector3 centre = Vector3.zero;
+        float radius = 0f;
+        int count = 0;
+        Vector3[] left;
+        while (Game.gameState == GameManager.GameState.GAME && (left = Game.GetCurrentLevel().targetArray.Where(t => !t.isEaten).Select(t => t.transform.position).ToArray()).Length > 0)
+        {
+            Vector3 head = Game.player.transform.position;
+            if (count == 0 || left.Count(p => Vector3.Distance(p, centre) < radius) < count)
+            {
+                radius = Mathf.Clamp(Game.player.bodyParts.Count / 9f, 2.8f, 9f);
+                centre = left.OrderByDescending(c => left.Count(p => Vector3.Distance(p, c) < radius - 1f) - 0.15f * Vector3.Distance(c, head)).First();
+                count = left.Count(p => Vector3.Distance(p, centre) < radius);
+            }
+            Vector3 to = centre - head;
+            to.y = 0f;
+            Vector3 radial = to.normalized, tangent = new Vector3(-radial.z, 0f, radial.x);
+            Vector3 steer = to.magnitude > 2f * radius ? radial : tangent + radial * (to.magnitude - radius) * 0.8f;
+            Do(FormattableString.Invariant($"steer {steer.x} {steer.z}"));
+        }
+    }
+
+    [Fact]
+    public void ClassicFirstPlaceByLoopsCountsAClassicWinAndEarnsTheBadgeOffer()
+    {
+        Begin("Classic", 30f);
         Assert.Equal(Game.gameConfig.oneLevelModePlayerCount, Game.snakeList.Count);
-        Do("wait 3", "call Ann AddEatScore 300", "wait 4");
+        Do("wait 3");
+        SteerLoopsAroundObjects();
+        Do(FormattableString.Invariant($"wait {Game.roundTimer + 1f}"));
         Assert.Equal(Panel.Type.TimeOut, Current);
         Assert.Equal("1名", Text("TimeOutPanel/BannerLevelText"));
         Assert.Equal(1, Save.totalWinsInClassicMode);
