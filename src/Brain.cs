@@ -247,7 +247,7 @@ public class Brain : MonoBehaviour
                     if (multipleTargetCount > 0 && overlappedColliders[i])
                     {
                         Target overlapTarget = overlappedColliders[i].GetComponent<Target>();
-                        if (!IsTargetOrSnakeVisible(overlapTarget))
+                        if (overlapTarget != currentTarget && !IsTargetOrSnakeVisible(overlapTarget))
                         {
 
                             Bounds bounds = overlapTarget.colliderArray[0].bounds;
@@ -514,7 +514,7 @@ public class Brain : MonoBehaviour
                     point.position = bounds.center + new Vector3(bounds.extents.x + ownerSnake.thisTransform.localScale.x / 2 + currentMargin, 0, bounds.extents.z + ownerSnake.thisTransform.localScale.z / 2 + currentMargin);
                     break;
                 case PointType.TopLeft:
-                    point.position = bounds.center + new Vector3(-bounds.extents.x - ownerSnake.thisTransform.localScale.x / 2 + currentMargin * 1.05f, 0, bounds.extents.z + ownerSnake.thisTransform.localScale.z / 2 + currentMargin * 1.05f);
+                    point.position = bounds.center + new Vector3(-bounds.extents.x - ownerSnake.thisTransform.localScale.x / 2 - currentMargin * 1.05f, 0, bounds.extents.z + ownerSnake.thisTransform.localScale.z / 2 + currentMargin * 1.05f);
                     break;
                 case PointType.BottomRight:
                     point.position = bounds.center + new Vector3(bounds.extents.x + ownerSnake.thisTransform.localScale.x / 2 + currentMargin * 1.15f, 0, -bounds.extents.z - ownerSnake.thisTransform.localScale.z / 2 - currentMargin * 1.15f);

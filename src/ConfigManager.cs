@@ -169,9 +169,9 @@ public class ConfigManager : MonoBehaviour
         }
 
         //LEVELS
-        for (int i = 0; i < gameConfigObject.levels.Length; i++)
+        for (int i = 0; i < gameConfigObject.levels.Length && i < tempGameConfig.levels.Length; i++)
         {
-            // Copied index by index, bounded by the live levels array.
+            // Copied index by index, bounded by both arrays, as the badges below.
             Type tempGameLevelsType = gameConfigObject.levels[i].GetType();
             FieldInfo[] myFieldInfo2 = tempGameLevelsType.GetFields();
             foreach (FieldInfo fieldInfo in myFieldInfo2)

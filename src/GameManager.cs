@@ -1805,7 +1805,7 @@ public class GameManager : MonoBehaviour
                                 {
                                     int tempLevelId = gameConfig.levelConfigList.Count - 2;
 
-                                    if (tempLevelId < gameConfig.levelConfigList.Count)
+                                    if (tempLevelId < 0)
                                     {
                                         tempLevelId = gameConfig.levelConfigList.Count;
                                     }

@@ -20,7 +20,7 @@ public class SkinPoolManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
-
+            return;
         }
 
         poolParent=new GameObject("[HeadModelsPool]");

@@ -209,7 +209,7 @@ public class Snake : MonoBehaviour
         {
             isStartingFromRevive = true;
             if (!GameManager.Instance.IsInEliminationVersusMode())
-                UIManager.Instance.gamePanel.StartRevivedTextAnim(snakeName, equippedSkin.properties.targetEatMaterial.color);
+                UIManager.Instance.gamePanel.StartRevivedTextAnim(snakeName, (equippedSkin.isDefaultSkin ? GameManager.Instance.snakeProperties[defaultSkinPropertyIndex] : equippedSkin.properties).targetEatMaterial.color);
         }
 
         eatenObjectCount = 0;
@@ -376,6 +376,9 @@ public class Snake : MonoBehaviour
         headModel.localRotation = Quaternion.identity;
 
         headAnimator = headModel.GetComponentInChildren<Animator>();
+
+        if (meshColliderMaterial != null)
+            Destroy(meshColliderMaterial);
 
         if (skinController.isDefaultSkin)
         {
@@ -559,7 +562,8 @@ public class Snake : MonoBehaviour
     public void Die(bool canRespawn, DieReason dieReason)
     {
         isDead = true;
-        GameManager.Instance.pNames.Add(snakeName);
+        if (pController == null && !GameManager.Instance.pNames.Contains(snakeName))
+            GameManager.Instance.pNames.Add(snakeName);
 
         if (respawnCoroutine != null)
         {
@@ -1119,7 +1123,8 @@ public class Snake : MonoBehaviour
         else if (enemyBrain != null && !enemyBrain.IsTargetOrSnakeVisible(null))
             finalScore = enemyBrain.CalculateNewEatScore(finalScore);
 
-        totalEatScore += finalScore;
+        if (!isExtraScore)
+            totalEatScore += finalScore;
 
         eatScoreList.Add(finalScore);
 

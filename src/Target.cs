@@ -33,6 +33,7 @@ public class Target : MonoBehaviour
     ParticleSystem.ShapeModule tempShape;
 
     public bool isTutorialTarget;
+    private Sequence fallSequence;
 
     #endregion
 
@@ -91,6 +92,7 @@ public class Target : MonoBehaviour
 
     public void OnGameEnded()
     {
+        fallSequence.Kill();
         thisTransform.localPosition = startPosition;
         thisTransform.localRotation = startRotation;
         rgbd.constraints = rigidbodyConstraintsFirst;
@@ -205,7 +207,7 @@ public class Target : MonoBehaviour
                 });
             }
 
-            DOTween.Sequence()
+            fallSequence = DOTween.Sequence()
                 .Append(thisTransform.DOLocalMoveY(fallPositionY, fallAnimTime))
                 .Join(thisTransform.DOLocalRotate(new Vector3(Random.Range(-20f, 20f), thisTransform.localEulerAngles.y, Random.Range(-20f, 20f)), fallAnimTime / 2, RotateMode.Fast))
                 .SetEase(Ease.InQuad)

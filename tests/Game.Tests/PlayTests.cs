@@ -267,24 +267,32 @@ public class PlayTests : Play
     }
 
     [Fact]
-    public void EatenTargetsComeBackInPlaceWhenThePlayerGivesUp()
+    public void EatenAndFallingTargetsComeBackInPlaceAndNoNameIsPooledTwiceWhenThePlayerGivesUp()
     {
         Start(afterTutorial: true);
         GameManager.remoteConfigManager.levelConfigData.levelConfigList[0].roundTime = 3f;
         StartRound();
-        Vector3[] places = Game.GetCurrentLevel().targetArray.Select(t => t.transform.localPosition).ToArray();
+        Target[] targets = Game.GetCurrentLevel().targetArray;
+        Vector3[] places = targets.Select(t => t.transform.localPosition).ToArray();
         Do(EliminationLoop);
         Target eaten = EatenByPlayer();
         Do("wait 2");
         Assert.Equal(Panel.Type.TimeOut, Top);
         Assert.False(eaten.meshRenderer.enabled);
 
-        Do("tap GiveUpButton", "wait 1.5");
+        Target falling = targets.First(t => !t.isEaten && t.meshRenderer.isVisible);
+        falling.Despawn(Game.player.equippedSkin.properties);
+        Do("tap GiveUpButton", "wait 2.5");
         Assert.Equal(Panel.Type.Main, Current);
-        Assert.False(eaten.isEaten);
-        Assert.True(eaten.meshRenderer.enabled);
-        Assert.Equal(places[Array.IndexOf(Game.GetCurrentLevel().targetArray, eaten)], eaten.transform.localPosition);
-        Assert.All(eaten.colliderArray, c => Assert.False(c.enabled));
+        foreach (Target target in new[] { eaten, falling })
+        {
+            Assert.False(target.isEaten);
+            Assert.True(target.meshRenderer.enabled);
+            Assert.Equal(places[Array.IndexOf(targets, target)], target.transform.localPosition);
+            Assert.All(target.colliderArray, c => Assert.False(c.enabled));
+        }
+        Assert.DoesNotContain(Game.player.snakeName, Game.pNames);
+        Assert.Equal(Game.pNames.Distinct().Count(), Game.pNames.Count);
     }
 
     [Fact]
