@@ -139,7 +139,7 @@ namespace DalraVo
 
         /// <summary>
         /// Opens one web URL with no app attempt; the wait only keeps youtubeOpening true for a
-        /// second of scaled time plus one frame.
+        /// second of real time plus one frame.
         /// </summary>
         IEnumerator OpenYoutubePageRoutine()
         {
@@ -147,7 +147,7 @@ namespace DalraVo
 
             Application.OpenURL(youtubeURL);
 
-            yield return new WaitForSeconds(1f);
+            yield return new WaitForSecondsRealtime(1f);
 
             yield return null;
 
@@ -166,9 +166,7 @@ namespace DalraVo
 
             Application.OpenURL(instagramAppURL);
 
-            // Scaled time, unlike the Facebook and Twitter routines, so this window stretches or
-            // shrinks with Time.timeScale.
-            yield return new WaitForSeconds(1f);
+            yield return new WaitForSecondsRealtime(1f);
             if (!leftApp)
                 Application.OpenURL(instagramPageURL);
             else

@@ -23,7 +23,7 @@ namespace com.adjust.sdk
 
     public class AdjustEvent
     {
-        public string eventToken, currency, transactionId;
+        public string eventToken, currency, transactionId, callbackId;
         public double? revenue;
         public List<string> callbackList = new List<string>(), partnerList = new List<string>();
         public AdjustEvent(string eventToken) { this.eventToken = eventToken; }
@@ -31,6 +31,7 @@ namespace com.adjust.sdk
         public void addCallbackParameter(string key, string value) { callbackList.Add(key); callbackList.Add(value); }
         public void addPartnerParameter(string key, string value) { partnerList.Add(key); partnerList.Add(value); }
         public void setTransactionId(string transactionId) { this.transactionId = transactionId; }
+        public void setCallbackId(string callbackId) { this.callbackId = callbackId; }
     }
 
     public class Adjust : MonoBehaviour
@@ -51,6 +52,7 @@ namespace com.adjust.sdk
             if (adjustEvent.callbackList.Count > 0) line += " callback=" + string.Join(",", adjustEvent.callbackList);
             if (adjustEvent.partnerList.Count > 0) line += " partner=" + string.Join(",", adjustEvent.partnerList);
             if (adjustEvent.transactionId != null) line += " transaction=" + adjustEvent.transactionId;
+            if (adjustEvent.callbackId != null) line += " callbackId=" + adjustEvent.callbackId;
             Record(line);
         }
 

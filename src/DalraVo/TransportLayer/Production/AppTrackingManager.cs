@@ -81,7 +81,7 @@ namespace DalraVo.TransportLayer.Production
 
             if (!string.IsNullOrEmpty(trackingEvent.CallbackId))
             {
-                adjustEvent.setTransactionId(trackingEvent.CallbackId);
+                adjustEvent.setCallbackId(trackingEvent.CallbackId);
                 log.AppendFormat("CallbackId : {0} - ", trackingEvent.CallbackId);
             }
 

@@ -48,13 +48,18 @@ namespace DalraVo.TransportLayer.Production
                 {
                     parameterArray[i] = new Parameter(parameters.Keys.ElementAt(i), parameters.Values.ElementAt(i) as string);
                 }
-                else if (parameters.Values.ElementAt(i).GetType() == typeof(float))
+                else if (parameters.Values.ElementAt(i).GetType() == typeof(float) || parameters.Values.ElementAt(i).GetType() == typeof(double))
                 {
-                    parameterArray[i] = new Parameter(parameters.Keys.ElementAt(i), (float)parameters.Values.ElementAt(i));
+                    parameterArray[i] = new Parameter(parameters.Keys.ElementAt(i), System.Convert.ToDouble(parameters.Values.ElementAt(i)));
+                }
+                else if (parameters.Values.ElementAt(i).GetType() == typeof(int) || parameters.Values.ElementAt(i).GetType() == typeof(long))
+                {
+                    parameterArray[i] = new Parameter(parameters.Keys.ElementAt(i), System.Convert.ToInt64(parameters.Values.ElementAt(i)));
                 }
                 else
                 {
-                    Debug.LogWarning("Parameter type must be string or float.");
+                    Debug.LogWarning("Parameter type must be string, float, double, int or long.");
+                    return;
                 }
             }
             parameterArray[parameters.Count] = new Parameter("Value", value);
@@ -96,7 +101,7 @@ namespace DalraVo.TransportLayer.Production
 
         public void SetUserProperty(string propertyLabel, int value, List<int> valueList)
         {
-            if (value > valueList[valueList.Count - 1])
+            if (value >= valueList[valueList.Count - 1])
             {
                 if (_initialized)
                 {
@@ -129,7 +134,7 @@ namespace DalraVo.TransportLayer.Production
 
         public void SetCustomDimension(string label, int value, Dictionary<string, int> dimension)
         {
-            if (value > dimension.Values.ElementAt(dimension.Count - 1))
+            if (value >= dimension.Values.ElementAt(dimension.Count - 1))
             {
                 if (_initialized)
                 {

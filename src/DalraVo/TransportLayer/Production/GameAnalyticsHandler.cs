@@ -35,7 +35,7 @@ namespace DalraVo.TransportLayer.Production
 
         public void SetCustomDimension01(int value, Dictionary<string, int> dimension)
         {
-            if (value > dimension.Values.ElementAt(dimension.Count - 1))
+            if (value >= dimension.Values.ElementAt(dimension.Count - 1))
             {
                 GameAnalytics.SetCustomDimension01(dimension.Keys.ElementAt(dimension.Count - 1));
             }
@@ -56,7 +56,7 @@ namespace DalraVo.TransportLayer.Production
         }
         public void SetCustomDimension02(int value, Dictionary<string, int> dimension)
         {
-            if (value > dimension.Values.ElementAt(dimension.Count - 1))
+            if (value >= dimension.Values.ElementAt(dimension.Count - 1))
             {
                 GameAnalytics.SetCustomDimension02(dimension.Keys.ElementAt(dimension.Count - 1));
             }
@@ -77,7 +77,7 @@ namespace DalraVo.TransportLayer.Production
         }
         public void SetCustomDimension03(int value, Dictionary<string, int> dimension)
         {
-            if (value > dimension.Values.ElementAt(dimension.Count - 1))
+            if (value >= dimension.Values.ElementAt(dimension.Count - 1))
             {
                 GameAnalytics.SetCustomDimension03(dimension.Keys.ElementAt(dimension.Count - 1));
             }

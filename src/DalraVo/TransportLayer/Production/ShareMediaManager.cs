@@ -83,6 +83,10 @@ namespace DalraVo.TransportLayer.Production
                                 }
                         break;
                 }
+
+                unityActivity.Dispose();
+                unityPlayer.Dispose();
+                shareClass.Dispose();
             }
             else if(Application.platform == RuntimePlatform.IPhonePlayer)
             {
@@ -146,6 +150,10 @@ namespace DalraVo.TransportLayer.Production
                         }
                         break;
                 }
+
+                unityActivity.Dispose();
+                unityPlayer.Dispose();
+                shareClass.Dispose();
             }
             else if(Application.platform == RuntimePlatform.IPhonePlayer)
             {
@@ -207,6 +215,10 @@ namespace DalraVo.TransportLayer.Production
                                 }
                         break;
                 }
+
+                unityActivity.Dispose();
+                unityPlayer.Dispose();
+                shareClass.Dispose();
             }
             else if(Application.platform == RuntimePlatform.IPhonePlayer)
             {
@@ -241,6 +253,10 @@ namespace DalraVo.TransportLayer.Production
                 {
                     shareClass.CallStatic("NativeShare",unityActivity,string.Empty, message, chooseText);
                 }
+
+                unityActivity.Dispose();
+                unityPlayer.Dispose();
+                shareClass.Dispose();
             }
             else if(Application.platform == RuntimePlatform.IPhonePlayer)
             {
