@@ -59,6 +59,7 @@ public class GamePanel : Panel {
 	private Vector2 tempSizeDelta;
 	private Color tempColor;
 	private Animator warningImageAnimator;
+	private Sequence controlsInfoCloseSequence;
 
 	[HideInInspector]
 	public bool isActiveInGameUI = true;
@@ -86,23 +87,6 @@ public class GamePanel : Panel {
 
 	private void OnEnable() {
 		float totalTime = GameManager.Instance.roundTimer;
-		if (GameManager.Instance.gameType == GameManager.GameType.FREE_MODE) {
-			classicModeObjects.SetActive(false);
-			freeModeObjects.SetActive(true);
-
-			barFrontImage.color = GameManager.Instance.player.equippedSkin.properties.leaderboardFrontColor;
-			barBottomImage.color = GameManager.Instance.player.equippedSkin.properties.leaderboardBottomColor;
-			hiddenBarImage.color = GameManager.Instance.player.equippedSkin.properties.leaderboardFrontColor;
-
-			SetPercentageText(GameManager.Instance.player.totalFreeModePercentage);
-			SetClassicTimerText(totalTime);
-		} else {
-			classicModeObjects.SetActive(true);
-			freeModeObjects.SetActive(false);
-
-			SetTimerText(GameManager.Instance.GetCurrentLevelRoundTime());
-		}
-
 		if(totalTime > 60f) {
 			can60sShow = true;
 			can30sShow = true;
@@ -122,6 +106,23 @@ public class GamePanel : Panel {
 			can60sShow = false;
 			can30sShow = false;
 			can10sShow = false;
+		}
+
+		if (GameManager.Instance.gameType == GameManager.GameType.FREE_MODE) {
+			classicModeObjects.SetActive(false);
+			freeModeObjects.SetActive(true);
+
+			barFrontImage.color = GameManager.Instance.player.equippedSkin.properties.leaderboardFrontColor;
+			barBottomImage.color = GameManager.Instance.player.equippedSkin.properties.leaderboardBottomColor;
+			hiddenBarImage.color = GameManager.Instance.player.equippedSkin.properties.leaderboardFrontColor;
+
+			SetPercentageText(GameManager.Instance.player.totalFreeModePercentage);
+			SetClassicTimerText(totalTime);
+		} else {
+			classicModeObjects.SetActive(true);
+			freeModeObjects.SetActive(false);
+
+			SetTimerText(GameManager.Instance.GetCurrentLevelRoundTime());
 		}
 
 		warningTimerText.gameObject.SetActive(false);
@@ -321,13 +322,14 @@ public class GamePanel : Panel {
 
 	public void OpenControlsInfo() {
 		ControlsAnimationCanvasGroup.alpha = 0f;
+		controlsInfoCloseSequence.Kill();
 		controlsInfo.SetActive(true);
 		DOTween.Sequence()
 			.Append(DOTween.To(() => ControlsAnimationCanvasGroup.alpha, x => ControlsAnimationCanvasGroup.alpha = x, 1f, 0.2f));
 	}
 
 	public void CloseControlsInfo() {
-		DOTween.Sequence()
+		controlsInfoCloseSequence = DOTween.Sequence()
 			.Append(DOTween.To(() => ControlsAnimationCanvasGroup.alpha, x => ControlsAnimationCanvasGroup.alpha = x, 0f, 0.2f)
 			.OnComplete(() => { controlsInfo.SetActive(false); }));
 	}

@@ -114,7 +114,7 @@ public class InGameLeaderboardItem : MonoBehaviour
                     // Linear map of the score between the top and bottom listed scores onto
                     // heights 30 to 220. Example: scores 100 and 20, snake 60: 190/80*40+30 = 125,
                     // with the score label at 62.5.
-                    barAnchoredPos.y = (lastItemAnchoredPos.y - firstItemAnchoredPos.y) / (
+                    barAnchoredPos.y = (lastItemAnchoredPos.y - firstItemAnchoredPos.y) / Mathf.Max(1,
                         GameManager.Instance.listedScores[0] -
                         GameManager.Instance.listedScores[GameManager.Instance.listedScores.Count - 1]) *
                                        (GameManager.Instance.listedScores[0] - mySnake.score) + firstItemAnchoredPos.y;

@@ -134,7 +134,7 @@ public class LevelCompletedLeaderboardItem : MonoBehaviour
 			}
 			else
 			{
-				barAnchoredPos.y = lastItemAnchoredPos.y / (float)(GameManager.Instance.listedScores[0] - GameManager.Instance.listedScores[GameManager.Instance.listedScores.Count - 1]) * (float)(GameManager.Instance.listedScores[0] - snake.score);
+				barAnchoredPos.y = lastItemAnchoredPos.y / (float)Mathf.Max(1, GameManager.Instance.listedScores[0] - GameManager.Instance.listedScores[GameManager.Instance.listedScores.Count - 1]) * (float)(GameManager.Instance.listedScores[0] - snake.score);
 			}
 			if (eliminated)
 			{

@@ -43,6 +43,7 @@ public class OfferSkinPanel : Panel
         else
         {
             Close();
+            return;
         }
 
         shineRectTransform.localScale = Vector2.zero;

@@ -181,7 +181,7 @@ public class SkinsPanel : Panel
 
     void Update()
     {
-        if (lastViewedSkin.watchAdCount > 0)
+        if (lastViewedSkin.isLocked && lastViewedSkin.watchAdCount > 0)
         {
             if (!watchAdButton.gameObject.activeSelf)
             {
@@ -209,7 +209,7 @@ public class SkinsPanel : Panel
         }
         scrollSnap.StartingScreen = selectedSkinIndex;
         ViewSkin(selectedSkinIndex);
-        SelectSkin(SaveManager.Instance.state.selectedSkinUUID);
+        SelectSkin(GameManager.Instance.skinsList[selectedSkinIndex].UUID);
         if (gameObject.activeSelf)
         {
             StartCoroutine(GoToScreen(selectedSkinIndex));

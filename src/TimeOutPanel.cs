@@ -257,7 +257,8 @@ public class TimeOutPanel : Panel {
 
         if (openedParticles.Count > 1)
         {
-            ParticleType newType = openedParticles.Pop();
+            openedParticles.Pop();
+            ParticleType newType = openedParticles.Peek();
             if (newType == ParticleType.Star)
             {
                 starParticle.SetActive(true);

@@ -20,6 +20,7 @@ public class TutorialPanel : Panel
     public Transform tutorialFinishText;
     Color tempColor;
     GameObject controlsInfo;
+    Sequence tutorialTextCloseSequence, controlsInfoCloseSequence;
 
     private void Awake()
     {
@@ -39,6 +40,7 @@ public class TutorialPanel : Panel
         // rather than from wherever the text stood.
         tutorialEatText.transform.localScale = Vector3.zero;
 
+        tutorialTextCloseSequence.Kill();
         tutorialEatText.gameObject.SetActive(true);
         DOTween.Sequence()
             .Append(tutorialEatText.transform.DOScale(Vector3.one, 0.2f))
@@ -47,7 +49,7 @@ public class TutorialPanel : Panel
 
     public void TutorialTextCloseAnim()
     {
-        DOTween.Sequence()
+        tutorialTextCloseSequence = DOTween.Sequence()
             .Append(tutorialEatText.transform.DOScale(0, 0.2f))
             .Join(tutorialEatText.DOFade(0, 0.2f))
             .OnComplete(() => tutorialEatText.gameObject.SetActive(false));
@@ -71,6 +73,7 @@ public class TutorialPanel : Panel
         // Alpha is zeroed before activation so the hint never shows at full opacity for a frame
         // before the fade starts.
         controlsAnimationCanvasGroup.alpha = 0;
+        controlsInfoCloseSequence.Kill();
         controlsInfo.SetActive(true);
         DOTween.Sequence()
             .Append(DOTween.To(() => controlsAnimationCanvasGroup.alpha, x => controlsAnimationCanvasGroup.alpha = x, 1, 0.2f));
@@ -78,7 +81,7 @@ public class TutorialPanel : Panel
 
     public void CloseControlsInfo()
     {
-        DOTween.Sequence()
+        controlsInfoCloseSequence = DOTween.Sequence()
             .Append(DOTween.To(() => controlsAnimationCanvasGroup.alpha, x => controlsAnimationCanvasGroup.alpha = x, 0, 0.2f)
                 .OnComplete(() => controlsInfo.SetActive(false)));
     }

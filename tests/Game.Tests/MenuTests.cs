@@ -229,7 +229,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void WatchAdCountsAViewThenShowsTheCooldownAndTheSkinUnlocksAtItsCount()
+    public void WatchAdCountsAViewThenShowsTheCooldownAndTheSkinUnlocksAtItsCountThenOffersNoMoreAds()
     {
         Start(afterTutorial: true);
         Do("tap ChangeSkinButton", "swipe 7");
@@ -251,6 +251,10 @@ public class MenuTests : Play
         Assert.Equal(Panel.Type.SkinUnlock, Top);
         Assert.Equal("Viewer", Text("SkinUnlockPanel/SkinTitleText"));
         Assert.False(Locked("watchad"));
+
+        Do("wait 0.5", "tap SkinUnlockPanel/OkButton", "tap ChangeSkinButton", "swipe 7", "wait 0.1");
+        Assert.False(Shown("WatchAdButton"));
+        Assert.False(Shown("ProgressText"));
     }
 
     [Theory]

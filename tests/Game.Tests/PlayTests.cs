@@ -267,6 +267,31 @@ public class PlayTests : Play
     }
 
     [Fact]
+    public void TiedScoresKeepTheBarsOfTheInGameAndLevelCompletedLeaderboardsInPlace()
+    {
+        Start(afterTutorial: true);
+        GameManager.remoteConfigManager.levelConfigData.levelConfigList[0].roundTime = 3f;
+        StartRound();
+        void Tie()
+        {
+            foreach (Snake snake in Game.snakeList)
+                snake.score = 500;
+            Game.PrintScores();
+        }
+        Tie();
+        Do("wait 0.5");
+        Assert.All(Game.leaderboardItemList, i => Assert.False(float.IsNaN(i.barRectTransform.anchoredPosition.y)));
+
+        while (Game.gameState == State.GAME)
+            Host.Run(0.02f);
+        Tie();
+        Do("wait 8");
+        var items = UIManager.Instance.timeOutPanel.GetComponentsInChildren<LevelCompletedLeaderboardItem>();
+        Assert.Equal(Game.gameConfig.levelConfigList[0].playerCount, items.Length);
+        Assert.All(items, i => Assert.False(float.IsNaN(i.barRectTransform.anchoredPosition.y)));
+    }
+
+    [Fact]
     public void EatenAndFallingTargetsComeBackInPlaceAndNoNameIsPooledTwiceWhenThePlayerGivesUp()
     {
         Start(afterTutorial: true);
