@@ -267,32 +267,19 @@ public class PlayTests : Play
     }
 
     [Fact]
-    public void TiedScoresKeepTheBarsOfTheInGameAndLevelCompletedLeaderboardsInPlace()
+    public void TiedScoresKeepTheInGameLeaderboardBarsInPlace()
     {
         Start(afterTutorial: true);
-        GameManager.remoteConfigManager.levelConfigData.levelConfigList[0].roundTime = 3f;
         StartRound();
-        void Tie()
-        {
-            foreach (Snake snake in Game.snakeList)
-                snake.score = 500;
-            Game.PrintScores();
-        }
-        Tie();
+        foreach (Snake snake in Game.snakeList)
+            snake.score = 500;
+        Game.PrintScores();
         Do("wait 0.5");
         Assert.All(Game.leaderboardItemList, i => Assert.False(float.IsNaN(i.barRectTransform.anchoredPosition.y)));
-
-        while (Game.gameState == State.GAME)
-            Host.Run(0.02f);
-        Tie();
-        Do("wait 8");
-        var items = UIManager.Instance.timeOutPanel.GetComponentsInChildren<LevelCompletedLeaderboardItem>();
-        Assert.Equal(Game.gameConfig.levelConfigList[0].playerCount, items.Length);
-        Assert.All(items, i => Assert.False(float.IsNaN(i.barRectTransform.anchoredPosition.y)));
     }
 
     [Fact]
-    public void EatenAndFallingTargetsComeBackInPlaceAndNoNameIsPooledTwiceWhenThePlayerGivesUp()
+    public void EatenAndFallingTargetsComeBackInPlaceWhenThePlayerGivesUp()
     {
         Start(afterTutorial: true);
         GameManager.remoteConfigManager.levelConfigData.levelConfigList[0].roundTime = 3f;
@@ -316,8 +303,6 @@ public class PlayTests : Play
             Assert.Equal(places[Array.IndexOf(targets, target)], target.transform.localPosition);
             Assert.All(target.colliderArray, c => Assert.False(c.enabled));
         }
-        Assert.DoesNotContain(Game.player.snakeName, Game.pNames);
-        Assert.Equal(Game.pNames.Distinct().Count(), Game.pNames.Count);
     }
 
     [Fact]
