@@ -209,7 +209,7 @@ public class Snake : MonoBehaviour
         {
             isStartingFromRevive = true;
             if (!GameManager.Instance.IsInEliminationVersusMode())
-                UIManager.Instance.gamePanel.StartRevivedTextAnim(snakeName, (equippedSkin.isDefaultSkin ? GameManager.Instance.snakeProperties[defaultSkinPropertyIndex] : equippedSkin.properties).targetEatMaterial.color);
+                UIManager.Instance.gamePanel.StartRevivedTextAnim(snakeName, nameText.color);
         }
 
         eatenObjectCount = 0;
