@@ -152,8 +152,8 @@ public class ConfigManager : MonoBehaviour
     {
         // Parsed into the separate tempGameConfig, so only the chosen fields are copied into the
         // live object.
-        string filePath = File.ReadAllText(PlayerPrefs.GetString(LoadedFilePathPrefKey));
-        tempGameConfig = JsonUtility.FromJson<GameManager.GameConfigs>(filePath);
+        string fileText = File.ReadAllText(PlayerPrefs.GetString(LoadedFilePathPrefKey));
+        tempGameConfig = JsonUtility.FromJson<GameManager.GameConfigs>(fileText);
 
         // Only public int, float and bool fields are copied. Arrays, lists, strings and nested
         // objects are skipped, which is why levels, tutorialLevel and badges are walked on their
@@ -173,8 +173,8 @@ public class ConfigManager : MonoBehaviour
         {
             // Copied index by index, bounded by both arrays, as the badges below.
             Type tempGameLevelsType = gameConfigObject.levels[i].GetType();
-            FieldInfo[] myFieldInfo2 = tempGameLevelsType.GetFields();
-            foreach (FieldInfo fieldInfo in myFieldInfo2)
+            FieldInfo[] levelFieldInfos = tempGameLevelsType.GetFields();
+            foreach (FieldInfo fieldInfo in levelFieldInfos)
             {
                 if (fieldInfo.FieldType == typeof(int) || fieldInfo.FieldType == typeof(float) || fieldInfo.FieldType == typeof(bool))
                 {
@@ -185,8 +185,8 @@ public class ConfigManager : MonoBehaviour
 
         //TUTORIAL
         Type tempGameConfigTutorialLevelType = gameConfigObject.tutorialLevel.GetType();
-        FieldInfo[] myFieldInfo3 = tempGameConfigTutorialLevelType.GetFields();
-        foreach (FieldInfo fieldInfo in myFieldInfo3)
+        FieldInfo[] tutorialLevelFieldInfos = tempGameConfigTutorialLevelType.GetFields();
+        foreach (FieldInfo fieldInfo in tutorialLevelFieldInfos)
         {
             if (fieldInfo.FieldType == typeof(int) || fieldInfo.FieldType == typeof(float) || fieldInfo.FieldType == typeof(bool))
             {
@@ -200,8 +200,8 @@ public class ConfigManager : MonoBehaviour
             // Bounded by both list counts. With 5 live quests and 3 in the file, only the first 3
             // are updated and the rest keep their values.
             Type tempGameBadgesType = gameConfigObject.badgeQuestList[i].GetType();
-            FieldInfo[] myFieldInfo4 = tempGameBadgesType.GetFields();
-            foreach (FieldInfo fieldInfo in myFieldInfo4)
+            FieldInfo[] badgeFieldInfos = tempGameBadgesType.GetFields();
+            foreach (FieldInfo fieldInfo in badgeFieldInfos)
             {
                 if (fieldInfo.FieldType == typeof(int) || fieldInfo.FieldType == typeof(float) || fieldInfo.FieldType == typeof(bool))
                 {

@@ -430,7 +430,7 @@ public class GameManager : MonoBehaviour
     private string coinString;
     private int max;
     private int maxIndex;
-    private int tempSnakeLevel;
+    private int tempScore;
     private int tempId;
     private string tempName;
 
@@ -954,11 +954,11 @@ public class GameManager : MonoBehaviour
             pNames.Add(lines[i]);
         }
 
-        int i1 = 4;
+        int menuLevel = 4;
 
-        player.transform.position = GetRandomCameraMenuPos(i1);
+        player.transform.position = GetRandomCameraMenuPos(menuLevel);
 
-        cameraController.ResetZoom(i1);
+        cameraController.ResetZoom(menuLevel);
 
         isRated = PlayerPrefs.GetInt("GameRated", 0) != 0;
 
@@ -2830,12 +2830,12 @@ public class GameManager : MonoBehaviour
 
     public void CheckEliminatedSnake()
     {
-        bool fick911 = false;
+        bool isEliminationForced = false;
 
         if(eliminatedSnakeCount == 0 && currentLevelCount < gameConfig.levelConfigList.Count)
         {
             eliminatedSnakeCount = 1;
-            fick911 = true;
+            isEliminationForced = true;
         }
 
         for (int i = eliminatedSnakeCount - 1; i >= 0; i--)
@@ -2849,7 +2849,7 @@ public class GameManager : MonoBehaviour
                 {
                     lastScoreDifference = player.score - tempSnake.score;
 
-                    if (fick911)
+                    if (isEliminationForced)
                     {
                         tempSnake.OnGameEnded(false, Snake.DieReason.REVIVE);
                     }
@@ -3088,9 +3088,9 @@ public class GameManager : MonoBehaviour
                 }
             }
 
-            tempSnakeLevel = listedScores[i];
+            tempScore = listedScores[i];
             listedScores[i] = listedScores[maxIndex];
-            listedScores[maxIndex] = tempSnakeLevel;
+            listedScores[maxIndex] = tempScore;
 
             tempId = listedIds[i];
             listedIds[i] = listedIds[maxIndex];

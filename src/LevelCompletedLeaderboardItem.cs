@@ -76,8 +76,8 @@ public class LevelCompletedLeaderboardItem : MonoBehaviour
 		thisRectTransform.offsetMin = Vector2.zero;
 		thisRectTransform.offsetMax = Vector2.zero;
 		SetActivePlayerIndicator(false);
-		base.transform.SetAsFirstSibling();
-		base.transform.localScale = Vector3.one;
+		transform.SetAsFirstSibling();
+		transform.localScale = Vector3.one;
 	}
 
 	public void SetProperties(Snake snake, int placementId, bool eliminated)
@@ -94,13 +94,13 @@ public class LevelCompletedLeaderboardItem : MonoBehaviour
 			barFrontImage.color = snake.equippedSkin.properties.leaderboardFrontColor;
 			barBottomImage.color = snake.equippedSkin.properties.leaderboardBottomColor;
 		}
-		string text = snake.snakeName;
-		if (text.Length > 7)
+		string snakeName = snake.snakeName;
+		if (snakeName.Length > 7)
 		{
-			text = string.Format("{0}.", text.Substring(0, 7));
+			snakeName = string.Format("{0}.", snakeName.Substring(0, 7));
 		}
-		nameText.text = text;
-		nameShadowText.text = text;
+		nameText.text = snakeName;
+		nameShadowText.text = snakeName;
 		SetScoreText(snake.score);
 		if (placementId == 0)
 		{

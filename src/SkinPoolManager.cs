@@ -77,13 +77,13 @@ public class SkinPoolManager : MonoBehaviour
 
     public GameObject Spawn(string skinUUID,Vector3 minVector,Vector3 maxVector,Quaternion rotation)
     {
-         float minX, minY, minZ;
+         float randomX, randomY, randomZ;
 
-        minX=UnityEngine.Random.Range(minVector.x,maxVector.x);
-        minY=UnityEngine.Random.Range(minVector.y,maxVector.y);
-        minZ=UnityEngine.Random.Range(minVector.z,maxVector.z);
+        randomX=UnityEngine.Random.Range(minVector.x,maxVector.x);
+        randomY=UnityEngine.Random.Range(minVector.y,maxVector.y);
+        randomZ=UnityEngine.Random.Range(minVector.z,maxVector.z);
 
-        Vector3 pos=new Vector3(minX,minY,minZ);
+        Vector3 pos=new Vector3(randomX,randomY,randomZ);
 
         return Spawn(skinUUID,pos,rotation,null);
     }

@@ -531,8 +531,8 @@ public class TimeOutPanel : Panel {
 
         if (GameManager.Instance.gameType == GameManager.GameType.CLASSIC && GameManager.Instance.currentLevelCount < GameManager.Instance.gameConfig.levelConfigList.Count)
         {
-            int tipScore = GameManager.Instance.gameConfig.levelConfigList.Count - GameManager.Instance.currentLevelCount;
-            tipText.text = string.Format("{0} {1} 至对战模式!", tipScore, tipScore <= 1 ? "关卡" : "关卡");
+            int remainingLevelCount = GameManager.Instance.gameConfig.levelConfigList.Count - GameManager.Instance.currentLevelCount;
+            tipText.text = string.Format("{0} {1} 至对战模式!", remainingLevelCount, remainingLevelCount <= 1 ? "关卡" : "关卡");
             panelSequence.Join(tipBannerRectTransform.DOAnchorPosY(tipBannerMinAnchoredPosY, scaleUpAnimTime));
         }
 

@@ -33,9 +33,9 @@ public class Triangulator
         }
         else
         {
-            for (int v2 = 0; v2 < n; v2++)
+            for (int v = 0; v < n; v++)
             {
-                V[v2] = n - 1 - v2;
+                V[v] = n - 1 - v;
             }
         }
 
@@ -43,8 +43,8 @@ public class Triangulator
 
         int count = 2 * nv;
 
-        int iii = 0;
-        int len = nv - 1;
+        int triangleCount = 0;
+        int curr = nv - 1;
 
         while (nv > 2)
         {
@@ -53,34 +53,34 @@ public class Triangulator
                 return indices.ToArray();
             }
 
-            int aa = len;
-            if (nv <= aa)
-                aa = 0;
-            len = aa + 1;
+            int prev = curr;
+            if (nv <= prev)
+                prev = 0;
+            curr = prev + 1;
 
-            if (nv <= len)
-                len = 0;
+            if (nv <= curr)
+                curr = 0;
 
-            int mmm = len + 1;
-            if (nv <= mmm)
-                mmm = 0;
+            int next = curr + 1;
+            if (nv <= next)
+                next = 0;
 
-            if (Snip(aa, len, mmm, nv, V))
+            if (Snip(prev, curr, next, nv, V))
             {
                 int a, b, c;
 
-                a = V[aa];
-                b = V[len];
-                c = V[mmm];
+                a = V[prev];
+                b = V[curr];
+                c = V[next];
 
                 indices.Add(a);
                 indices.Add(b);
                 indices.Add(c);
 
-                iii++;
+                triangleCount++;
 
-                int s = len;
-                for (int v = len + 1; v < nv; v++)
+                int s = curr;
+                for (int v = curr + 1; v < nv; v++)
                 {
                     V[s] = V[v];
                     s++;
