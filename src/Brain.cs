@@ -153,10 +153,7 @@ public class Brain : MonoBehaviour
 
     private int GetCurrentFailLevelId()
     {
-        var currentLevel = GameManager.Instance.currentLevelCount;
-        var id = currentLevel - 1;
-
-        return id;
+        return GameManager.Instance.currentLevelCount - 1;
     }
 
     WaitForSeconds randomScoreWFS;

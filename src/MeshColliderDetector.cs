@@ -10,7 +10,7 @@ public class MeshColliderDetector : MonoBehaviour
 
 	private void Awake()
 	{
-		ownerSnake = base.transform.parent.GetComponentInChildren<Snake>();
+		ownerSnake = transform.parent.GetComponentInChildren<Snake>();
 	}
 
 	private void OnCollisionEnter(Collision collision)

@@ -95,8 +95,7 @@ public class OfferSkinPanel : Panel
 		AndroidJavaObject context = currentActivity.Call<AndroidJavaObject>("getApplicationContext");      
 		currentActivity.Call ("runOnUiThread",
 		                      new AndroidJavaRunnable (() => {
-		                                               AndroidJavaObject androidJavaObject = Toast.CallStatic<AndroidJavaObject>("makeText",context,"敬请期待！",Toast.GetStatic<int>("LENGTH_SHORT"));
-		                                               androidJavaObject.Call("show");
+		                                               Toast.CallStatic<AndroidJavaObject>("makeText",context,"敬请期待！",Toast.GetStatic<int>("LENGTH_SHORT")).Call("show");
 		                                               }));
     }
 }

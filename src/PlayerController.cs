@@ -59,8 +59,7 @@ public class PlayerController : MonoBehaviour
                     lastDirection = rgbd.velocity.normalized;
                 }
 
-                Vector3 vel = rgbd.velocity;
-                if (vel.magnitude < 0.2f)
+                if (rgbd.velocity.magnitude < 0.2f)
                 {
                     stopTime += Time.deltaTime;
                 }

@@ -264,9 +264,9 @@ public class SkinsPanel : Panel
             else if (viewedSkin.isLocked == true)
             {
                 descriptionPanel.SetActive(true);
-                if (descriptionPanelSequence != null && DG.Tweening.TweenExtensions.IsActive(descriptionPanelSequence))
+                if (descriptionPanelSequence != null && descriptionPanelSequence.IsActive())
                 {
-                    DG.Tweening.TweenExtensions.Kill(descriptionPanelSequence);
+                    descriptionPanelSequence.Kill();
                 }
                 descriptionPanelSequence = DOTween.Sequence().Append(descriptionPanel.transform.DOScale(0.5f, 0.1f)).Append(descriptionPanel.transform.DOScale(1f, 0.1f));
                 descriptionText.SetText(viewedSkin.description);
@@ -382,9 +382,9 @@ public class SkinsPanel : Panel
 
     public void ShowFailedToLoad()
     {
-        if (failedToLoadSequence != null && DG.Tweening.TweenExtensions.IsActive(failedToLoadSequence))
+        if (failedToLoadSequence != null && failedToLoadSequence.IsActive())
         {
-            DG.Tweening.TweenExtensions.Kill(failedToLoadSequence);
+            failedToLoadSequence.Kill();
         }
         tempColor = failedToLoadImage.color;
         tempColor.a = 0;
@@ -398,9 +398,9 @@ public class SkinsPanel : Panel
 
     public void ShowNotEnoughCoins()
     {
-        if (notEnoughCoinsSequence != null && DG.Tweening.TweenExtensions.IsActive(notEnoughCoinsSequence))
+        if (notEnoughCoinsSequence != null && notEnoughCoinsSequence.IsActive())
         {
-            DG.Tweening.TweenExtensions.Kill(notEnoughCoinsSequence);
+            notEnoughCoinsSequence.Kill();
         }
         tempColor = notEnoughCoinsImage.color;
         tempColor.a = 0;

@@ -475,8 +475,7 @@ public class Snake : MonoBehaviour
                 badgeSpriteRenderer.sprite = GameManager.Instance.gameConfig.badgeQuestList[SaveManager.Instance.state.equippedBadgeIndex].badgeInGameSprite;
             else
             {
-                int randomNum = Random.Range(0, 10);
-                if (randomNum < 7)
+                if (Random.Range(0, 10) < 7)
                 {
                     badgeSpriteRenderer.sprite = GameManager.Instance.gameConfig.badgeQuestList[Random.Range(0, GameManager.Instance.gameConfig.badgeQuestList.Count)].badgeInGameSprite;
                 }
